@@ -112,7 +112,7 @@ namespace Avatar_Blackjack_Deluxe
         public override void Draw()
         {
             
-            batch.Begin(SpriteBlendMode.AlphaBlend);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (State == AwardState.IconAppearing || State == AwardState.WaitingForGrow ||
                 State == AwardState.WaitingForDisappear || State == AwardState.IconDisappearing)
             {

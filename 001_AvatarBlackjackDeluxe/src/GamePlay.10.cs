@@ -35,7 +35,11 @@ namespace Avatar_Blackjack_Deluxe
             Player6Playing,
             Player6WinLose,
             Player7Playing,
-            Player7WinLose
+            Player7WinLose,
+            /// <summary>
+            /// Where StartTitleScreen leaves the camera, so the title screen's sweeping camera runs.
+            /// </summary>
+            TitleScreen = None
         }
 
         public enum CameraControl

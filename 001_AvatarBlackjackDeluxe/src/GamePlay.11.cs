@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Net;
 using System.Xml.Serialization;
 
 using TalviTro;
-using DGAGameSystem;
 
 namespace Avatar_Blackjack_Deluxe
 {

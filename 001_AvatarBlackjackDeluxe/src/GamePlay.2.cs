@@ -37,7 +37,7 @@ namespace Avatar_Blackjack_Deluxe
                         // The animation plays locally first. It is broadcast only when a network
                         // session exists, so offline play sends nothing.
                         if (MainGame.networkSession != null)
-                            this.SendMessageToAllPlayers(NetworkPacketTypes.Emote_Wave, EmotePlayerIndex, 0);
+                            SendMessageToAllPlayers(NetworkPacketTypes.Emote_Wave, EmotePlayerIndex, 0);
                     }
                     if (GameSystem.CurrentInputSystem.XPressed(PlayersInfo[EmotePlayerIndex].Controller) == true)
                     {
@@ -49,14 +49,14 @@ namespace Avatar_Blackjack_Deluxe
                             AvatarPlayers[EmotePlayerIndex].PlayPresetAvatarAnimation(AvatarAnimationPreset.FemaleAngry);
 
                         if (MainGame.networkSession != null)
-                            this.SendMessageToAllPlayers(NetworkPacketTypes.Emote_Angry, EmotePlayerIndex, 0);
+                            SendMessageToAllPlayers(NetworkPacketTypes.Emote_Angry, EmotePlayerIndex, 0);
                     }
                     if (GameSystem.CurrentInputSystem.DPadUpPressed(PlayersInfo[EmotePlayerIndex].Controller) == true)
                     {
                         AvatarPlayers[EmotePlayerIndex].PlayPresetAvatarAnimation(AvatarAnimationPreset.Celebrate);
 
                         if (MainGame.networkSession != null)
-                            this.SendMessageToAllPlayers(NetworkPacketTypes.Emote_Cheer, EmotePlayerIndex, 0);
+                            SendMessageToAllPlayers(NetworkPacketTypes.Emote_Cheer, EmotePlayerIndex, 0);
                     }
                     if (GameSystem.CurrentInputSystem.DPadDownPressed(PlayersInfo[EmotePlayerIndex].Controller) == true)
                     {
@@ -66,7 +66,7 @@ namespace Avatar_Blackjack_Deluxe
                             AvatarPlayers[EmotePlayerIndex].PlayPresetAvatarAnimation(AvatarAnimationPreset.FemaleShocked);
 
                         if (MainGame.networkSession != null)
-                            this.SendMessageToAllPlayers(NetworkPacketTypes.Emote_Shocked, EmotePlayerIndex, 0);
+                            SendMessageToAllPlayers(NetworkPacketTypes.Emote_Shocked, EmotePlayerIndex, 0);
                     }
                     if (GameSystem.CurrentInputSystem.DPadLeftPressed(PlayersInfo[EmotePlayerIndex].Controller) == true)
                     {
@@ -76,14 +76,14 @@ namespace Avatar_Blackjack_Deluxe
                             AvatarPlayers[EmotePlayerIndex].PlayPresetAvatarAnimation(AvatarAnimationPreset.FemaleCry);
 
                         if (MainGame.networkSession != null)
-                            this.SendMessageToAllPlayers(NetworkPacketTypes.Emote_Cry, EmotePlayerIndex, 0);
+                            SendMessageToAllPlayers(NetworkPacketTypes.Emote_Cry, EmotePlayerIndex, 0);
                     }
                     if (GameSystem.CurrentInputSystem.DPadRightPressed(PlayersInfo[EmotePlayerIndex].Controller) == true)
                     {
                         AvatarPlayers[EmotePlayerIndex].PlayPresetAvatarAnimation(AvatarAnimationPreset.Clap);
 
                         if (MainGame.networkSession != null)
-                            this.SendMessageToAllPlayers(NetworkPacketTypes.Emote_Clap, EmotePlayerIndex, 0);
+                            SendMessageToAllPlayers(NetworkPacketTypes.Emote_Clap, EmotePlayerIndex, 0);
                     }
                 }
             }
@@ -143,7 +143,7 @@ namespace Avatar_Blackjack_Deluxe
                 // show before the card arrives.
                 UpdatePlayerCards();
                 UpdateDealerPIPText();
-                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.DealCard);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.FlipCard);
 
                 // Table states repeat in blocks of 12 per seat, so subtracting CurrentPlayer * 12
                 // maps any seat's state back onto the Player1 equivalent. For example, seat 2 in

@@ -6,7 +6,7 @@ using TalviTro;
 
 namespace Avatar_Blackjack_Deluxe
 {
-    public partial class GamePlay : TalviTro.Screen
+    public partial class GamePlay : Screen
     {
         /// <summary>
         /// Runs one frame of a seat's main-hand turn. A computer seat picks and applies its move at

@@ -601,7 +601,7 @@ namespace Avatar_Blackjack_Deluxe
         {
             if (GameSystem.CurrentSoundSystem.IsMusicPlaying() == false)
             {
-                TalviTro.GameSystem.CurrentSoundSystem.PlayBackgroundMusic((int)GameMusic.Title);
+                TalviTro.GameSystem.CurrentSoundSystem.PlayBackgroundMusic((int)GameSounds.TitleLoop);
             }
 
             // At 1/9.75 per second the credits camera takes 9.75 s for each direction. Together

@@ -388,7 +388,7 @@ namespace Avatar_Blackjack_Deluxe
                     MoveToPosition = Vector3.Zero;
                     MoveToPosition.Y = 180.0f;
                     MoveToPosition.Z = -100.0f;
-                    DealerAvatar.GetPosition(ref MoveLookToPosition);
+                    DealerAvatar.GetPosition(out MoveLookToPosition);
                     MoveLookToPosition.Y = 30.0f;
                     // For the dealing view, the look point is pushed along Z by lookAhead past the
                     // dealer.
@@ -401,7 +401,7 @@ namespace Avatar_Blackjack_Deluxe
                     MoveToPosition = Vector3.Zero;
                     MoveToPosition.Y = 110.0f;
                     MoveToPosition.Z = -70.0f;
-                    DealerAvatar.GetPosition(ref MoveLookToPosition);
+                    DealerAvatar.GetPosition(out MoveLookToPosition);
                     MoveLookToPosition.Y = 40.0f;
                     HideNamePlate();
                     break;
@@ -411,7 +411,7 @@ namespace Avatar_Blackjack_Deluxe
                     MoveToPosition = Vector3.Zero;
                     MoveToPosition.Y = 110.0f;
                     MoveToPosition.Z = -70.0f;
-                    DealerAvatar.GetPosition(ref MoveLookToPosition);
+                    DealerAvatar.GetPosition(out MoveLookToPosition);
                     MoveLookToPosition.Y = 40.0f;
                     HideNamePlate();
                     break;

@@ -774,6 +774,17 @@ namespace Avatar_Blackjack_Deluxe
             return Total;
         }
 
+        /// <summary>
+        /// The four gold "In the Green" cards, by their card codes (suit * 100 + value).
+        /// </summary>
+        public enum CardType
+        {
+            ClubsJack = 111,
+            DiamondsKing = 213,
+            HeartsQueen = 312,
+            SpadesQueen = 412
+        }
+
         // Gets the bonus for the players hand cards
         public static int GetPlayerMainCardBonus(int WhichPlayer)
         {
@@ -946,7 +957,7 @@ namespace Avatar_Blackjack_Deluxe
                     CaptionLargeFont = true;
                     CaptionTime = 3.0f;
                     // An extra effect sound plays along with the voice clip.
-                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.SFX_DealerBust);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Lose);
                     break;
                 case GameSounds.Voice_F_PlayerLoses:
                     CaptionMessage = PlayersInfo[WhichPlayer].Name + " loses.";
@@ -955,7 +966,7 @@ namespace Avatar_Blackjack_Deluxe
                     UpdateAward(WhichPlayer, (int)PlayerAwards.HandLost, 1);
                     CaptionLargeFont = true;
                     CaptionTime = 3.0f;
-                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.SFX_DealerBust);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Lose);
                     break;
                 case GameSounds.Voice_F_5CardCharlie:
                     CaptionMessage = PlayersInfo[WhichPlayer].Name + " has a 5 Card Charlie!";
@@ -977,7 +988,7 @@ namespace Avatar_Blackjack_Deluxe
                             UpdateAward(WhichPlayer, (int)PlayerAwards.FiveCardWinBothHands, 1);
                         }
                     }
-                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.SFX_YouWin);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Win);
                     break;
             }
 
@@ -1008,19 +1019,19 @@ namespace Avatar_Blackjack_Deluxe
                     UpdateAward(WhichPlayer, (int)PlayerAwards.Blackjack, 1);
                     CaptionLargeFont = false;
                     CaptionTime = 3.0f;
-                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.SFX_YouWin);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Win);
                     break;
                 case GameSounds.Voice_F_PlayerWins:
                     CaptionMessage = PlayersInfo[WhichPlayer].Name + " Wins " + Howmuch + "!";
                     CaptionLargeFont = false;
                     CaptionTime = 3.0f;
-                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.SFX_PlayerWins);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Win);
                     break;
                 case GameSounds.Voice_F_PlayerLoses:
                     CaptionMessage = PlayersInfo[WhichPlayer].Name + " loses.";
                     CaptionLargeFont = true;
                     CaptionTime = 3.0f;
-                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.SFX_DealerBust);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Lose);
                     break;
             }
 

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Xml.Serialization;
-using DGAGameSystem;
 
 namespace Avatar_Blackjack_Deluxe
 {
@@ -15,10 +14,6 @@ namespace Avatar_Blackjack_Deluxe
     /// </summary>
     public partial class GamePlay : Screen
     {
-        public static CardDeck TheCardDeck;
-        public static int[] DealerCards;
-        public static GamePlay.PlayerInfo[] PlayersInfo;
-        static int NamePlateFor;
 
 
 

@@ -24,7 +24,7 @@ namespace Avatar_Blackjack_Deluxe
 				MoveCameraToLocation(CameraLocations.DealerDealing);
 				
 				PlayDealerVoice(GameSounds.Voice_F_Shuffling);
-				GameSystem.CurrentSoundSystem.PlaySound(GameSounds.Shuffling);
+				GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ShuffleCards);
 				// With no network session the deck is shuffled locally. With a session, only the
 				// host picks the seed, so every machine rebuilds the same card order from it.
 				if (MainGame.networkSession != null)
@@ -95,7 +95,7 @@ namespace Avatar_Blackjack_Deluxe
 					CurrentTableState = TableState.StartBetting;
 					
 					PlayDealerVoice(GameSounds.Voice_F_PlaceBets);
-					GameSystem.CurrentSoundSystem.PlaySound(GameSounds.Sound_PlaceYourBets);
+					GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MessageTextAppear);
 					
 					// set all computer players bets to 10 if they're playing
 					
@@ -122,8 +122,8 @@ namespace Avatar_Blackjack_Deluxe
 					CurrentTableState = TableState.DealCards;
 					StepTimer = 0.0f;
 					
-					GameSystem.CurrentSoundSystem.StopSound(GameSounds.Sound_PlaceYourBets);
-					GameSystem.CurrentSoundSystem.PlaySound(GameSounds.Sound_DealingCards);
+					GameSystem.CurrentSoundSystem.StopSound((int)GameSounds.MessageTextAppear);
+					GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.FlipCard);
 					
 					TimeWindow.Close();
 					// A betting window still open and not fading out means that seat never
@@ -602,7 +602,7 @@ namespace Avatar_Blackjack_Deluxe
 					
 					ShowDealerFlippedCard = true;
 					UpdatePlayerCards();
-					GameSystem.CurrentSoundSystem.PlaySound(GameSounds.Sound_FlipCard);
+					GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.FlipCard);
 					
 					//For Insurance - If Dealer has21 insurance pays x2, for anything else it's lost
 					
@@ -743,7 +743,7 @@ namespace Avatar_Blackjack_Deluxe
 				StepTimer = 1.0f;
 				ShowDealerFlippedCard = true;
 				UpdatePlayerCards();
-				GameSystem.CurrentSoundSystem.PlaySound(GameSounds.Sound_FlipCard);
+				GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.FlipCard);
 				
 				CaptionMessage = " Dealer has: " + GetDealersCardTotal().ToString();
 				CaptionLargeFont = true;
@@ -968,7 +968,7 @@ namespace Avatar_Blackjack_Deluxe
 					CurrentTableState = TableState.Shuffling;
 					
 					PlayDealerVoice(GameSounds.Voice_F_Shuffling);
-					GameSystem.CurrentSoundSystem.PlaySound(GameSounds.Shuffling);
+					GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ShuffleCards);
 					if (MainGame.networkSession != null)
 					{
 						if (MainGame.networkSession.IsHost == true)

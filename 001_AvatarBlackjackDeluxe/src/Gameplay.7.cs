@@ -95,7 +95,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.SetupLocalPlayer
-                                case (int)NetworkPacketTypes.SetupLocalPlayer:
+                                case (int)NetworkPacketTypes.FromHost_PlayerNumber:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     AvatarDescription LocalAvatar = AvatarDescription.CreateRandom();
@@ -145,7 +145,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.RealFavorite incase multiple joins
-                                case (int)NetworkPacketTypes.RealFavorite:
+                                case (int)NetworkPacketTypes.FavoriteIconChanged:
                                     if (!IsPlayerSlot(DataNetwork1_Int) || !IsAwardIndex(DataNetwork2_Int))
                                         break;
                                     PlayersInfo[DataNetwork1_Int].FavoriteAward = DataNetwork2_Int;
@@ -153,19 +153,19 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.InsuranceBet
-                                case (int)NetworkPacketTypes.InsuranceBet:
+                                case (int)NetworkPacketTypes.Send_InsuranceBet:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     PlayersInfo[DataNetwork1_Int].InsuranceBet = DataNetwork2_Int;
                                     break;
 
                                 //NetworkMessage.LoadGame
-                                case (int)NetworkPacketTypes.LoadGame:
+                                case (int)NetworkPacketTypes.FinishedSendingStartData:
                                     FinishedGettingData = true;
                                     break;
 
                                 //NetworkMessage.NewLocalBet
-                                case (int)NetworkPacketTypes.NewLocalBet:
+                                case (int)NetworkPacketTypes.Send_Bet:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     PlayersInfo[DataNetwork1_Int].Bet = DataNetwork2_Int;
@@ -174,7 +174,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.LastCardSeed
-                                case (int)NetworkPacketTypes.LastCardSeed:
+                                case (int)NetworkPacketTypes.FromHost_CardDeck:
                                     LastCardSeed = DataNetwork1_Int;
                                     TheCardDeck.MultiplayerShuffle(LastCardSeed);
                                     TheCardDeck.CurrentCard = DataNetwork2_Int;
@@ -182,14 +182,14 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.DealerType
-                                case (int)NetworkPacketTypes.DealerType:
+                                case (int)NetworkPacketTypes.FromHost_Dealer:
                                     GR_DealerType = DataNetwork1_Int;
                                     DealerAvatar.ChangeAvatar(AvatarDealers.GetDealerAvatarDescription(GR_DealerType));
 
                                     break;
 
                                 //NetworkMessage.RoomType
-                                case (int)NetworkPacketTypes.RoomType:
+                                case (int)NetworkPacketTypes.FromHost_Room:
 
                                     GR_RoomType = DataNetwork1_Int;
                                     MakeRoom(GR_RoomType);
@@ -198,7 +198,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.TableType
-                                case (int)NetworkPacketTypes.TableType:
+                                case (int)NetworkPacketTypes.FromHost_Table:
 
                                     GR_TableType = DataNetwork1_Int;
                                     SetTableTexture(GR_TableType);
@@ -206,7 +206,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.Go
-                                case (int)NetworkPacketTypes.Go:
+                                case (int)NetworkPacketTypes.FromHost_StartNextHand:
                                     if (FinishedGettingData)
                                     {
                                         if (MainGame.networkSession.IsHost == false)
@@ -223,7 +223,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.HitMe
-                                case (int)NetworkPacketTypes.HitMe:
+                                case (int)NetworkPacketTypes.Send_Hit:
                                     //I got the message, so don't let me do it, since I already did it
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
@@ -236,34 +236,34 @@ namespace Avatar_Blackjack_Deluxe
                                         DealTimer = 1.0f;
                                         CurrentPlayer = DataNetwork1_Int;
 
-                                        CurrentTableState = TableState.DealingToPlayer1Hand1 + (DataNetwork1_Int * 12) + 1;
+                                        CurrentTableState = TableState.Player1Hits + (DataNetwork1_Int * 12);
                                         AvatarPlayers[DataNetwork1_Int].PlayCustomAvatarAnimation(1);
                                     }
                                     break;
 
                                 //NetworkMessage.ImStanding
-                                case (int)NetworkPacketTypes.ImStanding:
+                                case (int)NetworkPacketTypes.Send_Stand:
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
                                         TimeWindow.Close();
                                         //Temporarily End Turn Here
                                         PlayDealerVoice(GameSounds.Voice_F_PlayerStands, DataNetwork1_Int);
                                         CurrentTableState = TableState.ComputerPause;
-                                        ComputerPauseNextState = TableState.DealIsStanding + (DataNetwork1_Int * 12) + 1;
+                                        ComputerPauseNextState = TableState.Player1EndTurn + (DataNetwork1_Int * 12);
                                         ComputerPauseTimer = 2;
                                         if (PlayersInfo[DataNetwork1_Int].NumberOfSplitCards > 0)
-                                            ComputerPauseNextState = TableState.SetupSplit + (DataNetwork1_Int * 12) + 1;
+                                            ComputerPauseNextState = TableState.Player1SplitBeginTurn + (DataNetwork1_Int * 12);
                                         AvatarPlayers[DataNetwork1_Int].PlayCustomAvatarAnimation(2);
                                     }
                                     break;
 
                                 //NetworkMessage.ImStandingSplit
-                                case (int)NetworkPacketTypes.ImStandingSplit:
+                                case (int)NetworkPacketTypes.Send_SplitStand:
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
                                         TimeWindow.Close();
                                         CurrentTableState = TableState.ComputerPause;
-                                        ComputerPauseNextState = TableState.DealIsStanding + (DataNetwork1_Int * 12) + 1;
+                                        ComputerPauseNextState = TableState.Player1EndTurn + (DataNetwork1_Int * 12);
                                         ComputerPauseTimer = 3;
                                         PlayDealerVoice(GameSounds.Voice_F_PlayerStands, DataNetwork1_Int);
                                         AvatarPlayers[DataNetwork1_Int].PlayCustomAvatarAnimation(2);
@@ -271,7 +271,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.ImDoubleBet
-                                case (int)NetworkPacketTypes.ImDoubleBet:
+                                case (int)NetworkPacketTypes.Send_DoubleDown:
                                     //I got the message, so don't let me do it, since I already did it
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
@@ -292,12 +292,12 @@ namespace Avatar_Blackjack_Deluxe
                                         CurrentPlayer = DataNetwork1_Int;
 
                                         PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, DataNetwork1_Int);
-                                        CurrentTableState = TableState.Player1DoubleDown + (DataNetwork1_Int * 12) + 1;
+                                        CurrentTableState = TableState.Player1DoublesDown + (DataNetwork1_Int * 12);
                                     }
                                     break;
 
                                 //NetworkMessage.ImDoubleBetSplit
-                                case (int)NetworkPacketTypes.ImDoubleBetSplit:
+                                case (int)NetworkPacketTypes.Send_SplitDoubleDown:
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
                                         TimeWindow.Close();
@@ -316,13 +316,13 @@ namespace Avatar_Blackjack_Deluxe
                                         DealTimer = 1.0f;
                                         CurrentPlayer = DataNetwork1_Int;
 
-                                        CurrentTableState = TableState.Player1DoubleDownHand2 + (DataNetwork1_Int * 12) + 1;
+                                        CurrentTableState = TableState.Player1SplitDoublesDown + (DataNetwork1_Int * 12);
                                         PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, DataNetwork1_Int);
                                     }
                                     break;
 
                                 //NetworkMessage.ImSplitAnother
-                                case (int)NetworkPacketTypes.ImSplitAnother:
+                                case (int)NetworkPacketTypes.Send_SplitHit:
                                     //I got the message, so don't let me do it, since I already did it
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
@@ -335,13 +335,13 @@ namespace Avatar_Blackjack_Deluxe
                                         DealTimer = 1.0f;
                                         CurrentPlayer = DataNetwork1_Int;
 
-                                        CurrentTableState = TableState.DealingToPlayer1Hand2 + (DataNetwork1_Int * 12) + 1;
+                                        CurrentTableState = TableState.Player1SplitHits + (DataNetwork1_Int * 12);
                                         AvatarPlayers[DataNetwork1_Int].PlayCustomAvatarAnimation(1);
                                     }
                                     break;
 
                                 //NetworkMessage.ImSplit
-                                case (int)NetworkPacketTypes.ImSplit:
+                                case (int)NetworkPacketTypes.Send_Split:
                                     //I got the message, so don't let me do it, since I already did it
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && !WaitForNextGame && IsPlayerSlot(DataNetwork1_Int))
                                     {
@@ -367,13 +367,13 @@ namespace Avatar_Blackjack_Deluxe
                                         DealTimer = 1.0f;
                                         CurrentPlayer = DataNetwork1_Int;
 
-                                        CurrentTableState = TableState.DealingToPlayer1Hand1 + (DataNetwork1_Int * 12) + 1;
+                                        CurrentTableState = TableState.Player1Hits + (DataNetwork1_Int * 12);
 
                                     }
                                     break;
 
                                 //NetworkMessage.ImWaiting
-                                case (int)NetworkPacketTypes.ImWaiting:
+                                case (int)NetworkPacketTypes.Send_ReturnToGame:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     PlayersInfo[DataNetwork1_Int].IsStanding = false;
@@ -381,14 +381,14 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.B1Wave
-                                case (int)NetworkPacketTypes.B1Wave:
+                                case (int)NetworkPacketTypes.Emote_Wave:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     AvatarPlayers[DataNetwork1_Int].PlayPresetAvatarAnimation(AvatarAnimationPreset.Wave);
                                     break;
 
                                 //NetworkMessage.B1Angry
-                                case (int)NetworkPacketTypes.B1Angry:
+                                case (int)NetworkPacketTypes.Emote_Angry:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     if (AvatarPlayers[DataNetwork1_Int].IsAvatarMale())
@@ -398,14 +398,14 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.B1Celebrate
-                                case (int)NetworkPacketTypes.B1Celebrate:
+                                case (int)NetworkPacketTypes.Emote_Cheer:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     AvatarPlayers[DataNetwork1_Int].PlayPresetAvatarAnimation(AvatarAnimationPreset.Celebrate);
                                     break;
 
                                 //NetworkMessage.B1Surprised
-                                case (int)NetworkPacketTypes.B1Surprised:
+                                case (int)NetworkPacketTypes.Emote_Shocked:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     if (AvatarPlayers[DataNetwork1_Int].IsAvatarMale())
@@ -415,7 +415,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.B1Laugh
-                                case (int)NetworkPacketTypes.B1Laugh:
+                                case (int)NetworkPacketTypes.Emote_Cry:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     if (AvatarPlayers[DataNetwork1_Int].IsAvatarMale())
@@ -425,7 +425,7 @@ namespace Avatar_Blackjack_Deluxe
                                     break;
 
                                 //NetworkMessage.B1Clap
-                                case (int)NetworkPacketTypes.B1Clap:
+                                case (int)NetworkPacketTypes.Emote_Clap:
                                     if (!IsPlayerSlot(DataNetwork1_Int))
                                         break;
                                     AvatarPlayers[DataNetwork1_Int].PlayPresetAvatarAnimation(AvatarAnimationPreset.Clap);
@@ -462,8 +462,8 @@ namespace Avatar_Blackjack_Deluxe
                 if (WhichPlayer == -1)
                 {
                     UpdateDealerPIPText();
-                    MainGame.GameSystem.TextSystem.TextObjects[(int)LANVANIA2DTextIDs.PIP].Enable(true);
-                    GameSystem.CurrentBobSystem.CreateBob((int)BobTypes.DownTri, 852, 357, (int)BobIDs.BlackjackPIP);
+                    MainGame.GameSystem.TextSystem.TextObjects[(int)GameBobs.DealerPIPText].Enable(true);
+                    GameSystem.CurrentBobSystem.CreateBob((int)GameBobs.DealerPIPTextBackground, 852, 357, (int)GameShapes.DealerPIPTextBackground);
                 }
              }
 
@@ -476,24 +476,24 @@ namespace Avatar_Blackjack_Deluxe
             MainGame.GameSystem.CreatePIP(852, 52, 300, 300, "Windows\\PIPBorder", 0.0f, ref PIPPostion, ref PIPViewMatrix, ref PIPProjectionMatrix);
             MainGame.GameSystem.ActivatePIP(true);
 
-            MainGame.GameSystem.TextSystem.TextObjects[(int)LANVANIA2DTextIDs.PIP].Enable(false);
-            GameSystem.CurrentBobSystem.SetBobEnabled((int)BobIDs.BlackjackPIP, false);
+            MainGame.GameSystem.TextSystem.TextObjects[(int)GameBobs.DealerPIPText].Enable(false);
+            GameSystem.CurrentBobSystem.SetBobEnabled((int)GameBobs.DealerPIPTextBackground, false);
         }
 
          static void UpdateDealerPIPText()
         {
                 if (!ShowDealerFlippedCard)
-                    MainGame.GameSystem.TextSystem.SetText((int)LANVANIA2DTextIDs.PIP, "Dealer");
+                    MainGame.GameSystem.TextSystem.SetText((int)GameBobs.DealerPIPText, "Dealer");
                 else
                 {
                     if (GetDealersCardTotal() > 21)
-                        MainGame.GameSystem.TextSystem.SetText((int)LANVANIA2DTextIDs.PIP, "Dealer Busted");
+                        MainGame.GameSystem.TextSystem.SetText((int)GameBobs.DealerPIPText, "Dealer Busted");
                     else
                     {
                         StringBuild.Remove(0, StringBuild.Length);
                         StringBuild.Append("Dealer: ");
                         StringBuild.Append(GetDealersCardTotal());
-                        MainGame.GameSystem.TextSystem.SetText((int)LANVANIA2DTextIDs.PIP, StringBuild.ToString());
+                        MainGame.GameSystem.TextSystem.SetText((int)GameBobs.DealerPIPText, StringBuild.ToString());
                     }
                 }
         }
@@ -501,8 +501,8 @@ namespace Avatar_Blackjack_Deluxe
         public static void ClosePIPWindow()
         {
             InPip = -1;
-            MainGame.GameSystem.TextSystem.TextObjects[(int)LANVANIA2DTextIDs.PIP].Enable(false);
-            GameSystem.CurrentBobSystem.SetBobEnabled((int)BobIDs.BlackjackPIP, false);
+            MainGame.GameSystem.TextSystem.TextObjects[(int)GameBobs.DealerPIPText].Enable(false);
+            GameSystem.CurrentBobSystem.SetBobEnabled((int)GameBobs.DealerPIPTextBackground, false);
             MainGame.GameSystem.ActivatePIP(false);
         }
         #endregion

@@ -524,7 +524,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (MessageWindow.Canceled == true)
                     {
                         GameSystem.CurrentInputSystem.ResetControllers();
-                        GameSystem.CurrentSoundSystem.PlaySound((int)Sounds.Enum.sndButtonClick); // Click
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick); // Click
                         ChangeState(GameState.LANVANIAShowingTitleScreen); // Try Again
                     }
                     else
@@ -920,7 +920,7 @@ namespace Avatar_Blackjack_Deluxe
             if (RetVal == 1 && RetVal != null) // Buttons 0 is Select again, Button 1 is Don't Save
             {
                 GameSystem.CurrentInputSystem.ResetControllers();
-                GameSystem.CurrentSoundSystem.PlaySound((int)Sounds.Enum.sndButtonClick); // Click
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick); // Click
                 ChangeState(GameState.LANVANIAShowingTitleScreen); // We proceed without saving.
             }
             else
@@ -996,8 +996,8 @@ namespace Avatar_Blackjack_Deluxe
                     currentScreen.Shutdown();
                 currentScreen = null;
                 TheGameSystem.BobSystem.ResetBobSystemStartValues(64, 18);
-                TheGameSystem.ShowLANVANIATitle((int)Sounds.Enum.MusicTitleLoop, 0, false);
-                GameSystem.CurrentSoundSystem.PlayBackgroundMusic((int)Sounds.Enum.MusicTitleLoopStart); // Title Screen Music
+                TheGameSystem.ShowLANVANIATitle((int)GameSounds.TitleLoop, 0, false);
+                GameSystem.CurrentSoundSystem.PlayBackgroundMusic((int)GameSounds.TitleStart); // Title Screen Music
                 gameState = GameState.LANVANIAShowingTitleScreen;
             }
 
@@ -1026,24 +1026,24 @@ namespace Avatar_Blackjack_Deluxe
         //this code results in X360 antialisasing the best we could possibly find
         private void PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
         {
-            // The MultiSampleType values come back in declaration order. Walking from the last one
-            // to the first takes the highest type the adapter supports and then stops.
-            MultiSampleType[] values = this.GetEnumValues<MultiSampleType>();
+            // Sample counts are tried from 16, the highest multisample type, down to 0. Walking down
+            // takes the highest count the adapter supports and then stops.
             GraphicsAdapter adapter = e.GraphicsDeviceInformation.Adapter;
+            SurfaceFormat selectedFormat;
+            DepthFormat selectedDepthFormat;
+            int selectedCount;
 
             //loops through multisample type values in decending order, since the last one that passes will 
             //give the highest possible multisample quality, then terminating the loop
-            for (int index = values.Length - 1; index >= 0; index--)
+            for (int index = 16; index >= 0; index--)
             {
-                // If no type passes the check, the presentation parameters keep whatever settings
+                // If no count passes the check, the presentation parameters keep whatever settings
                 // the device was already going to use.
-                if (adapter.CheckDeviceMultiSampleType(DeviceType.Hardware,
-                    adapter.CurrentDisplayMode.Format, false, values[index]))
+                if (adapter.QueryRenderTargetFormat(e.GraphicsDeviceInformation.GraphicsProfile,
+                    adapter.CurrentDisplayMode.Format, e.GraphicsDeviceInformation.PresentationParameters.DepthStencilFormat,
+                    index, out selectedFormat, out selectedDepthFormat, out selectedCount))
                 {
-                    // Quality is set to 0, the lowest quality level for the chosen type, so that
-                    // the type alone decides the antialiasing.
-                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleQuality = 0;
-                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleType = values[index];
+                    e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = index;
                     break;
                 }
             }

@@ -183,7 +183,22 @@ public enum UnlockableContent
 	Table_Brown,
 	Table_Red,
 	Table_Blue,
-	Table_Purple
+	Table_Purple,
+	/// <summary>
+	/// The names CustomizeRoom uses for the same unlocks, by the room or table cell each one guards.
+	/// </summary>
+	Dealer3 = Room_Temple,
+	Dealer2 = Room_Medieval,
+	Dealer_Any = Room_SciFi,
+	Dealer4 = Room_Standard2,
+	Dealer5 = Room_Standard3,
+	Table2 = Table_Red,
+	Table3 = Table_Balloons,
+	Table6 = Table_Blue,
+	Table9 = Table_Clouds,
+	Table8 = Table_Planets,
+	Table5 = Table_Purple,
+	Table4 = Table_Brown
 }
 /// <summary>
 /// Menu and message windows. None is zero, the default value.
@@ -511,8 +526,22 @@ public enum TableState
 	ExitToTitleScreen,
 	StartMultiplayerAsHost,
 	StartMultiplayerAsClient,
-	WaitingForHost
-
+	WaitingForHost,
+	/// <summary>
+	/// The names the card-landing code and ProcessHost use for the steps above. The Player1 names
+	/// are Player1 steps, so adding seat * 12 gives the same step of another seat. A round starts
+	/// from None, the state StartGame leaves the table in.
+	/// </summary>
+	NewRound = None,
+	Player1Turn = Player1BeginTurn,
+	Player1DoubleDeal = Player1DoublesDown,
+	Player1ExtraDeal = Player1Hits,
+	Player1BustedPause = Player1Busts,
+	Player1SplitTurn = Player1SplitBeginTurn,
+	Player1SplitDoubleDeal = Player1SplitDoublesDown,
+	Player1SplitBustedPause = Player1SplitBusts,
+	Player1DoubleSplitTurn = Player1SplitHits,
+	Player1StandingPause = Player1EndTurn
 }
 /// <summary>
 /// Title screen elements. Max is one more than the last real element, so it equals the number of
@@ -1016,5 +1045,83 @@ public enum MoveOption
 	DoubleDown,
 	Split,
 	None
+}
+/// <summary>
+/// Award numbers of MainGame.CreateAwardData that a natural blackjack counts: a won hand, and
+/// one or two In the Green cards in it.
+/// </summary>
+public enum AwardTypes
+{
+	Award_Player_Defeated_Dealer_21 = 1,
+	Award_BeatTheMachine_BaccaratBonus = 2,
+	Award_BeatTheMachine_BaccaratBonusPlus = 11
+}
+/// <summary>
+/// Award numbers of MainGame.CreateAwardData that a hand settled at payout counts.
+/// </summary>
+public enum Achievements
+{
+	BeatTheDealer = 1,
+	GoldenHand = 2,
+	DoubleAtTheBar = 9,
+	AceRacer = 10,
+	CoconutsAward = 11
+}
+/// <summary>
+/// Award numbers of MainGame.CreateAwardData that the dealer's lines count: a Five Card Charlie
+/// counts awards 3 and 4, a blackjack 5 and 7, a loss 6 and a Charlie on both split hands 12.
+/// </summary>
+public enum PlayerAwards
+{
+	FiveCardWin = 3,
+	FiveCardHand = 4,
+	BlackjackWin = 5,
+	HandLost = 6,
+	Blackjack = 7,
+	FiveCardWinBothHands = 12
+}
+/// <summary>
+/// Option codes the title menu closes with (TitleMainMenu's OptionData).
+/// </summary>
+public enum TitleMenuItems
+{
+	Start = 0,
+	Quit = 8
+}
+/// <summary>
+/// The rows of the customize screen, top to bottom: three toggle rows, then two room rows and two
+/// table rows.
+/// </summary>
+public enum MarkerLocations
+{
+	Dealer,
+	Player,
+	Robot,
+	Room_10,
+	Room_20,
+	Table_10,
+	Table_20
+}
+/// <summary>
+/// Child slots of the customize screen. The fourteen overlays take the background's slots from
+/// Checked on, so Checked stays after its other children; Default is the background's slot in the
+/// main window.
+/// </summary>
+public enum CUstomizeChildren
+{
+	Marker,
+	Max7,
+	Robots,
+	Checked,
+	Default
+}
+/// <summary>
+/// The customize screen's sounds, by the menu sounds the other windows play.
+/// </summary>
+public enum SoundEffects
+{
+	Move = GameSounds.Blip,
+	Chosen = GameSounds.ButtonClick,
+	Cancel = GameSounds.MenuBadSelect
 }
 }

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Xml.Serialization;
 using TalviTro;
-using DGAGameSystem;
 
 namespace Avatar_Blackjack_Deluxe
 {

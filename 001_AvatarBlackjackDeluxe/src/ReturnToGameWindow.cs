@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TalviTro;
-using DGAGameSystem;
 
 namespace Avatar_Blackjack_Deluxe
 {
@@ -45,7 +44,7 @@ namespace Avatar_Blackjack_Deluxe
             Top.SetUp(0, 0, "Windows\\ReturnToGame");
 
             NameText = new LANVANIAWindow_Text();
-            NameText.SetUp(128, 6, "Title", WindowFonts.Text_Bold, Color.White);
+            NameText.SetUp(128, 6, "Title", (int)Fonts.Menu16, Color.White);
             NameText.Centered = LANVANIAWindow_Text.Center.Left_Right;
 
             int X = 114;

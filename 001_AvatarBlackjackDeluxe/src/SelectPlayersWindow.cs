@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TalviTro;
-using DGAGameSystem;
 
 namespace Avatar_Blackjack_Deluxe
 {
@@ -78,11 +77,11 @@ namespace Avatar_Blackjack_Deluxe
 
                 NameText[I] = new LANVANIAWindow_Text();
                 // The placeholder text is only there until UpdatePlayerFrames sets the real name.
-                NameText[I].SetUp(PlayerFrameX[I]-10, PlayerFrameY[I] - 5, "WWWWWWWWWWWWWWW", WindowFonts.Text_Medium, Color.White);
+                NameText[I].SetUp(PlayerFrameX[I]-10, PlayerFrameY[I] - 5, "WWWWWWWWWWWWWWW", (int)Fonts.Boulder20, Color.White);
                 Background.SetChild(3 + I * 10, NameText[I]);
 
                 ChipsText[I] = new LANVANIAWindow_Text();
-                ChipsText[I].SetUp(PlayerFrameX[I] + 85, PlayerFrameY[I] + 30, "Chips: 55,000,000",WindowFonts.Text_Medium,Color.White);
+                ChipsText[I].SetUp(PlayerFrameX[I] + 85, PlayerFrameY[I] + 30, "Chips: 55,000,000",(int)Fonts.Boulder20,Color.White);
                 Background.SetChild(4 + I * 10, ChipsText[I]);
 
                 PlayerIcons[I] = new LANVANIAPictureWindow();

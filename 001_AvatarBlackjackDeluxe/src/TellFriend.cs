@@ -27,7 +27,7 @@ namespace Avatar_Blackjack_Deluxe
             IsOpen = true;
 
             // A new box is created on each Open, so an old failure message does not carry over.
-            MessageWindow = new MessageBox(MessageBox.Show.City);
+            MessageWindow = new MessageBox(Windows.TellFriendMessageBox);
         }
 
         /// <summary>

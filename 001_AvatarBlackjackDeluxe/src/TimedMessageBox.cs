@@ -1,6 +1,6 @@
 using System;
 using TalviTro;
-using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
 
 namespace Avatar_Blackjack_Deluxe
 {
@@ -54,8 +54,8 @@ namespace Avatar_Blackjack_Deluxe
 
             #region Mount To Screen
             {
-                MainWindow.SetChild((int)LANVANIAFrameWindow.ChildWindow.ChildTitleTextWindow, TitleWindow);
-                MainWindow.SetChild((int)LANVANIAFrameWindow.ChildWindow.ChildMainWindow, MessageWindow);
+                MainWindow.SetChild(1, TitleWindow);
+                MainWindow.SetChild(2, MessageWindow);
                 TalviTro.GameSystem.CurrentBobSystem.SetWindow(WindowNumber, MainWindow);
                 MainWindow.SetVisible(false);
                 MainWindow.DimBefore = false;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using TalviTro;
-using DGAGameSystem;
 
 namespace Avatar_Blackjack_Deluxe
 {
@@ -41,7 +40,7 @@ namespace Avatar_Blackjack_Deluxe
             Background.SetUp(0, 0, "Windows\\Timer");
 
             MessageWindow = new LANVANIAWindow_Text();
-            MessageWindow.SetUp(90, 12, "Title", WindowFonts.Text_Large, Color.White);
+            MessageWindow.SetUp(90, 12, "Title", (int)Fonts.Menu36, Color.White);
 
             int X = 914;
             int Y = 60;

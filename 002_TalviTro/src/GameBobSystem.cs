@@ -234,12 +234,9 @@ namespace TalviTro
         public override void Render()
         {
             //  Turn on alpha blending
-            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, NoAntiAlias ? SamplerState.PointClamp : null, null, null);
 
-            device.RenderState.DepthBufferWriteEnable = false;
-
-            if (NoAntiAlias)
-                device.SamplerStates[0].MagFilter = TextureFilter.Point;
+            device.DepthStencilState = DepthStencilState.DepthRead;
 
             // Loops up to the larger of the bob count and the text count, so text objects beyond
             // the last bob still draw. Index x interleaves bob x, then the tile maps pinned after
@@ -272,7 +269,7 @@ namespace TalviTro
                                 // batch flush.
                                 SpriteBatch.End();
                                 Bobs[x].CustomDraw.Draw();
-                                SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                                SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, NoAntiAlias ? SamplerState.PointClamp : null, null, null);
                             }
                         }
                     }
@@ -307,7 +304,7 @@ namespace TalviTro
                         // already drawn. It assumes a "White" texture exists in the game content.
                         SpriteBatch.Draw(GameContentManager.Load<Texture2D>("White"),
                             new Rectangle(0, 0, ScreenWidth, ScreenHeight),
-                            new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 150));
+                            new Color(0, 0, 0, 150));
                     }
                 }
 
@@ -333,7 +330,7 @@ namespace TalviTro
             {
                 // Non-topmost windows draw here, after all bobs and text. Topmost windows wait for
                 // DrawTopWindows so they can sit above other layers drawn in between.
-                SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 for (int x = 0; x < Windows.Count; x++)
                 {
@@ -347,7 +344,7 @@ namespace TalviTro
                                 if (Windows[x].DimBefore)
                                     SpriteBatch.Draw(GameContentManager.Load<Texture2D>("White"),
                                         new Rectangle(0, 0, ScreenWidth, ScreenHeight),
-                                        new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 150));
+                                        new Color(0, 0, 0, 150));
                                 Windows[x].Draw(SpriteBatch);
                             }
                     }
@@ -356,7 +353,7 @@ namespace TalviTro
                 SpriteBatch.End();
             }
 
-            device.RenderState.DepthBufferWriteEnable = true;
+            device.DepthStencilState = DepthStencilState.Default;
         }
 
         internal void DrawTopWindows()
@@ -364,9 +361,9 @@ namespace TalviTro
             if (WindowCount > 0)
             {
                 //  Begin the batch
-                device.RenderState.DepthBufferWriteEnable = false;
+                device.DepthStencilState = DepthStencilState.DepthRead;
      
-                SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 
                 for (int x = 0; x < Windows.Count; x++)
                 {
@@ -378,7 +375,7 @@ namespace TalviTro
                                 if (Windows[x].DimBefore)
                                     SpriteBatch.Draw(GameContentManager.Load<Texture2D>("White"),
                                         new Rectangle(0, 0, ScreenWidth, ScreenHeight),
-                                        new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 150));
+                                        new Color(0, 0, 0, 150));
                                 Windows[x].Draw(SpriteBatch);
                                 
                             }
@@ -386,7 +383,7 @@ namespace TalviTro
                 }
 
                 SpriteBatch.End();
-                device.RenderState.DepthBufferWriteEnable = true;
+                device.DepthStencilState = DepthStencilState.Default;
             }
         }
 
@@ -394,9 +391,9 @@ namespace TalviTro
         {
             // The fade overlay is drawn with depth writes off, matching the other sprite passes,
             // and depth writes are restored afterwards.
-            device.RenderState.DepthBufferWriteEnable = false;
+            device.DepthStencilState = DepthStencilState.DepthRead;
             ScreenFader.Render(SpriteBatch, device);
-            device.RenderState.DepthBufferWriteEnable = true;
+            device.DepthStencilState = DepthStencilState.Default;
         }
 
         /// <summary>
@@ -415,20 +412,20 @@ namespace TalviTro
                 device.Clear(BackgroundColor);
             }
 
-            // BackgroundFadeValue is cast to a byte for alpha, so it is expected to lie in 0–255.
-            // Values outside that range wrap rather than clamp.
+            // BackgroundFadeValue is the alpha, so it is expected to lie in 0–255. Values outside
+            // that range clamp.
             if (BackgroundShape >= 0 && BobShapes[BackgroundShape].CustomShape != null)
             {
-                device.RenderState.DepthBufferWriteEnable = false;
-                SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                device.DepthStencilState = DepthStencilState.DepthRead;
+                SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 SpriteBatch.Draw(
                     BobShapes[BackgroundShape].CustomShape,
                     new Vector2(0),
                     null,
-                    new Microsoft.Xna.Framework.Graphics.Color(
-                        255, 255, 255, (byte)BackgroundFadeValue));
+                    new Color(
+                        255, 255, 255, (int)BackgroundFadeValue));
                 SpriteBatch.End();
-                device.RenderState.DepthBufferWriteEnable = true;
+                device.DepthStencilState = DepthStencilState.Default;
             }
             
         }
@@ -559,7 +556,7 @@ namespace TalviTro
             // This texture has one mip level and Color format, and its contents start undefined
             // until data is set.
             BobShapes[Which].CustomShape = new Texture2D(device,
-                Width, Height, 1, TextureUsage.None, SurfaceFormat.Color);
+                Width, Height, false, SurfaceFormat.Color);
         }
 
         /// <summary>
@@ -603,7 +600,7 @@ namespace TalviTro
         }
 
         public void BackgroundStartEntireScreenFade(bool FadeToColor, double Speed,
-            Microsoft.Xna.Framework.Graphics.Color FadeColor)
+            Color FadeColor)
         {
             ScreenFader.BeginEntireScreenFade(FadeToColor, Speed, FadeColor);
         }
@@ -617,7 +614,7 @@ namespace TalviTro
         /// Change the background color
         /// </summary>
         /// <param name="NewColor"></param>
-        public void SetBackgroundColor(Microsoft.Xna.Framework.Graphics.Color NewColor)
+        public void SetBackgroundColor(Color NewColor)
         {
             BackgroundColor = NewColor;
         }

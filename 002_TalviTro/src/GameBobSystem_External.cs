@@ -8,7 +8,7 @@ namespace TalviTro
     public partial class GameBobSystem
     {
         public void SetBobColor(int WhichBob,
-            Microsoft.Xna.Framework.Graphics.Color ToColor)
+            Color ToColor)
         {
             if (Bobs[WhichBob] != null)
             {
@@ -176,11 +176,11 @@ namespace TalviTro
                 BobShapes[WhichShape].CollisionData[x] = false;
             }
 
-            Microsoft.Xna.Framework.Graphics.Color[] TextureData
-                = new Microsoft.Xna.Framework.Graphics.Color[
+            Color[] TextureData
+                = new Color[
                     Texture.Height * Texture.Width];
 
-            Texture.GetData<Microsoft.Xna.Framework.Graphics.Color>(TextureData);
+            Texture.GetData<Color>(TextureData);
 
             UpIndex = 0;
             for (int x = 0; x < Texture.Height; x += CollisionScale)

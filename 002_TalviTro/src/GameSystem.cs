@@ -22,7 +22,10 @@ namespace TalviTro
         None = 3, 
         Low = 0, 
         Middle = 1, 
-        HighDef720 = 2
+        HighDef720 = 2,
+        Screen4x3 = 4,
+        Screen16x9,
+        Screen16x10
     }
 
     public class GameSystem
@@ -71,6 +74,8 @@ namespace TalviTro
 
         internal static bool NeedsAdditionalRenderTarget = false;
 
+        private static readonly BlendState MultiplyBlend = new BlendState { ColorSourceBlend = Blend.Zero, AlphaSourceBlend = Blend.Zero, ColorDestinationBlend = Blend.SourceColor, AlphaDestinationBlend = Blend.SourceAlpha };
+
         // Optional Picture-in-Picture camera support...
         internal RenderTarget2D PIPRenderTarget = null;
         internal int PIPWidth;
@@ -91,10 +96,6 @@ namespace TalviTro
         private Texture2D MaskedModeMask;
 
         private RenderTarget2D MaskedModeScreen;
-
-        private DepthStencilBuffer RealBuffer;
-
-        private DepthStencilBuffer ScreenBuffer;
 
         private bool AllowPostProcessingEffects;
 
@@ -120,23 +121,13 @@ namespace TalviTro
             {
                 // The target is fixed at 640x480, whatever the screen size, because DrawMaskedMode
                 // scales it to the screen.
-                MaskedModeScreen = new RenderTarget2D(graphics.GraphicsDevice, 640, 480, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents); 
-            }
-            // The device's own depth buffer is captured only once, so repeated start/end cycles
-            // always restore the original rather than ScreenBuffer.
-            if (RealBuffer == null)
-            {
-                RealBuffer = graphics.GraphicsDevice.DepthStencilBuffer;
-            }
-            if (ScreenBuffer == null)
-            {
-                ScreenBuffer = new DepthStencilBuffer(graphics.GraphicsDevice, ScreenWidth, ScreenHeight, RealBuffer.Format, RealBuffer.MultiSampleType, RealBuffer.MultiSampleQuality);
+                MaskedModeScreen = new RenderTarget2D(graphics.GraphicsDevice, 640, 480, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.DepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents); 
             }
         }
 
         /// <summary>
-        /// Only the flag is cleared. The masked target, mask texture and depth buffers are kept, so
-        /// a later start reuses them.
+        /// Only the flag is cleared. The masked target and mask texture are kept, so a later start
+        /// reuses them.
         /// </summary>
         public void EndMaskedSystem()
         {
@@ -376,8 +367,8 @@ namespace TalviTro
                 // Render made renderTarget first, renderTarget2 comes from there instead.
                 if (GameSystem.renderTarget == null)
                 {
-                    GameSystem.renderTarget = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
-                    this.renderTarget2 = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
+                    GameSystem.renderTarget = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
+                    this.renderTarget2 = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
                 }
 
                 this.PPEType = ppe;
@@ -434,20 +425,17 @@ namespace TalviTro
                 DestRect.X = 160;
                 DestRect.Y = 0;
             }
-            // The masked target gets its own depth buffer, sized like the screen. The device's
-            // original buffer, captured in StartMaskedSystem, must be put back before drawing to
-            // the back buffer.
-            graphics.GraphicsDevice.SetRenderTarget(0, MaskedModeScreen);
-            graphics.GraphicsDevice.DepthStencilBuffer = ScreenBuffer;
+            // The masked target carries its own depth buffer, and going back to the back buffer
+            // brings back the device's own.
+            graphics.GraphicsDevice.SetRenderTarget(MaskedModeScreen);
             this.BobSystem.DrawBackground();
             this.BobSystem.Render();
 
-            graphics.GraphicsDevice.SetRenderTarget(0, null);
-            graphics.GraphicsDevice.DepthStencilBuffer = RealBuffer;
-            this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            this.BobSystem.SpriteBatch.Draw(MaskedModeScreen.GetTexture(), DestRect, Color.White);
+            graphics.GraphicsDevice.SetRenderTarget(null);
+            this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+            this.BobSystem.SpriteBatch.Draw(MaskedModeScreen, DestRect, Color.White);
             this.BobSystem.SpriteBatch.End();
-            this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The mask overlay covers only the side areas left by the centred 960x720 image, so it
             // is not drawn at 640 width.
             if (this.ScreenWidth != 640)
@@ -492,25 +480,18 @@ namespace TalviTro
             // did not exist yet.
             if (GameSystem.renderTarget == null && GameSystem.NeedsAdditionalRenderTarget)
             {
-                GameSystem.renderTarget = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
+                GameSystem.renderTarget = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
                 if (this.Graphics3DSystem != null)
                 {
                     if (this.Graphics3DSystem.AllowShadowMaps == false)
                     {
-                        this.renderTarget2 = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
+                        this.renderTarget2 = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
                     }
                 }
                 else
                 {
-                    this.renderTarget2 = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
+                    this.renderTarget2 = new RenderTarget2D(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
                 }
-            }
-            
-            // Depth stenciling
-            if (this.drawDepthBuffer == null && GameSystem.NeedsAdditionalRenderTarget)
-            {
-                this.drawDepthBuffer = new DepthStencilBuffer(graphics.GraphicsDevice, this.ScreenWidth, this.ScreenHeight, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality);
-                graphics.GraphicsDevice.DepthStencilBuffer = this.drawDepthBuffer;
             }
 
             // The picture-in-picture view is drawn into its own target first, before the main
@@ -518,15 +499,15 @@ namespace TalviTro
             // target's contents to be read back as a texture.
             if (GameSystem.PIPActive)
             {
-                graphics.GraphicsDevice.SetRenderTarget(0, this.PIPRenderTarget);
+                graphics.GraphicsDevice.SetRenderTarget(this.PIPRenderTarget);
                 this.RenderPIP(gt);
-                graphics.GraphicsDevice.SetRenderTarget(0, null);
+                graphics.GraphicsDevice.SetRenderTarget(null);
             }
             // When an extra target is needed but none exists, the frame is abandoned here. Nothing
             // is drawn at all, not even directly to the back buffer.
             if (GameSystem.renderTarget != null && GameSystem.NeedsAdditionalRenderTarget)
             {
-                graphics.GraphicsDevice.SetRenderTarget(0, GameSystem.renderTarget);
+                graphics.GraphicsDevice.SetRenderTarget(GameSystem.renderTarget);
             }
             else if (GameSystem.NeedsAdditionalRenderTarget)
             {
@@ -549,19 +530,12 @@ namespace TalviTro
                         {
                             if (this.Graphics3DSystem.shadows != null)
                             {
-                                this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                                this.BlurEffect.Begin();
-                                this.BlurEffect.CurrentTechnique.Passes[0].Begin();
                                 // Zero/SourceColor blending multiplies what is already on screen
                                 // by the shadow texture. White leaves the scene unchanged, and
                                 // darker texels darken it.
-                                this.Graphics3DSystem.Device.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                                this.Graphics3DSystem.Device.GraphicsDevice.RenderState.SourceBlend = Blend.Zero;
-                                this.Graphics3DSystem.Device.GraphicsDevice.RenderState.DestinationBlend = Blend.SourceColor;
+                                this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, GameSystem.MultiplyBlend, null, null, null, this.BlurEffect);
                                 this.BobSystem.SpriteBatch.Draw(this.Graphics3DSystem.shadows, new Vector2(0, 0), new Color(255, 255, 255, 128));
                                 this.BobSystem.SpriteBatch.End();
-                                this.BlurEffect.CurrentTechnique.Passes[0].End();
-                                this.BlurEffect.End();
                             }
                         }
                     }
@@ -575,23 +549,18 @@ namespace TalviTro
                     if (GameSystem.renderTarget != null)
                     {
                         // apply the first pass of the effect
-                        graphics.GraphicsDevice.SetRenderTarget(0, this.renderTarget2);
-                        this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                        this.BobSystem.SpriteBatch.Draw(GameSystem.renderTarget.GetTexture(), Vector2.Zero, Color.White);
+                        graphics.GraphicsDevice.SetRenderTarget(this.renderTarget2);
+                        this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+                        this.BobSystem.SpriteBatch.Draw(GameSystem.renderTarget, Vector2.Zero, Color.White);
                         this.BobSystem.SpriteBatch.End();
-                        this.PostProcessingEffect.Begin();
-                        this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                        EffectPass pass = this.PostProcessingEffect.CurrentTechnique.Passes[0];
-                        pass.Begin();
-                        this.BobSystem.SpriteBatch.Draw(GameSystem.renderTarget.GetTexture(), Vector2.Zero, Color.White);
-                        pass.End();
+                        this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, this.PostProcessingEffect);
+                        this.BobSystem.SpriteBatch.Draw(GameSystem.renderTarget, Vector2.Zero, Color.White);
                         this.BobSystem.SpriteBatch.End();
-                        this.PostProcessingEffect.End();
 
                         // apply the second pass of the effect
-                        graphics.GraphicsDevice.SetRenderTarget(0, GameSystem.renderTarget);
-                        this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                        this.BobSystem.SpriteBatch.Draw(this.renderTarget2.GetTexture(), Vector2.Zero, Color.White);
+                        graphics.GraphicsDevice.SetRenderTarget(GameSystem.renderTarget);
+                        this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+                        this.BobSystem.SpriteBatch.Draw(this.renderTarget2, Vector2.Zero, Color.White);
                         this.BobSystem.SpriteBatch.End();
                     }
                 }
@@ -617,10 +586,7 @@ namespace TalviTro
                         {
                             if (this.Graphics3DSystem.shadows != null)
                             {
-                                this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                                this.Graphics3DSystem.Device.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-                                this.Graphics3DSystem.Device.GraphicsDevice.RenderState.SourceBlend = Blend.Zero;
-                                this.Graphics3DSystem.Device.GraphicsDevice.RenderState.DestinationBlend = Blend.SourceColor;
+                                this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, GameSystem.MultiplyBlend);
                                 this.BobSystem.SpriteBatch.Draw(this.Graphics3DSystem.shadows, new Vector2(0, 0), new Color(255, 255, 255, 128));
                                 this.BobSystem.SpriteBatch.End();
                                 
@@ -646,9 +612,9 @@ namespace TalviTro
             {
                 if (GameSystem.renderTarget != null)
                 {
-                    graphics.GraphicsDevice.SetRenderTarget(0, null);
-                    this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                    this.BobSystem.SpriteBatch.Draw(GameSystem.renderTarget.GetTexture(), DestRect, Color.White);
+                    graphics.GraphicsDevice.SetRenderTarget(null);
+                    this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+                    this.BobSystem.SpriteBatch.Draw(GameSystem.renderTarget, DestRect, Color.White);
                     this.BobSystem.SpriteBatch.End();
                 }
             }
@@ -687,8 +653,8 @@ namespace TalviTro
                 case LANVANIASplashStates.Finished:
                     break;
 
-                // The shape is chosen by the static GameScreenSize. None (value 3) falls through
-                // to the last branch. The timer set here is overwritten when the fade-in ends.
+                // The shape is chosen by the static GameScreenSize. None (value 3) and the Screen*
+                // sizes fall through to the last branch. The timer set here is overwritten when the fade-in ends.
                 case LANVANIASplashStates.Started:
                     this.LANVANIASplashState = LANVANIASplashStates.LANVANIALogoFadeIn;
                     this.LANVANIASplashTimer = 1.0;
@@ -755,7 +721,7 @@ namespace TalviTro
                 // This is the end path for a logo-only sequence. The background shape is removed,
                 // and GamePurchased is cleared here too.
                 case LANVANIASplashStates.LANVANIALogoFadeOut:
-                    this.LANVANIASplashState = LANVANIASplashStates.ClubLANVANIALogoFadeInStart;
+                    this.LANVANIASplashState = LANVANIASplashStates.Finished;
                     this.BobSystem.SetBackgroundShape(-1); // deletes instances and shapes
                     this.ShowingLANVANIATitle = false;
                     this.GamePurchased = false;
@@ -766,6 +732,7 @@ namespace TalviTro
                 case LANVANIASplashStates.ClubLANVANIALogoFadeInStart:
                     if (this.IncludeClubLANVANIAScreen == false && this.HasCustomSplash == false)
                     {
+                        this.LANVANIASplashState = LANVANIASplashStates.Finished;
                         this.ShowingLANVANIATitle = false;
                     }
                     else
@@ -823,6 +790,7 @@ namespace TalviTro
                 case LANVANIASplashStates.ClubLANVANIALogoFadeOut:
                     if (this.BobSystem.BackgroundIsFading() == false)
                     {
+                        this.LANVANIASplashState = LANVANIASplashStates.Finished;
                         this.ShowingLANVANIATitle = false;
                         this.BobSystem.SetBackgroundShape(-1); // deletes instances and shapes
                         if (this.HasCustomSplash == false)
@@ -954,7 +922,7 @@ namespace TalviTro
 
             if (this.PIPRenderTarget == null || Width != this.PIPWidth || Height != this.PIPHeight)
             {
-                this.PIPRenderTarget = new RenderTarget2D(graphics.GraphicsDevice, Width, Height, 1, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleType, graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
+                this.PIPRenderTarget = new RenderTarget2D(graphics.GraphicsDevice, Width, Height, false, graphics.GraphicsDevice.PresentationParameters.BackBufferFormat, graphics.PreferredDepthStencilFormat, graphics.GraphicsDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
                 this.PIPViewport = new Viewport();
                 this.PIPViewport.MaxDepth = 1.0f;
                 this.PIPViewport.MinDepth = 0.0f;
@@ -998,8 +966,8 @@ namespace TalviTro
                 return;
             }
 
-            this.BobSystem.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            this.BobSystem.SpriteBatch.Draw(this.PIPRenderTarget.GetTexture(), this.PIPAt, Color.White);
+            this.BobSystem.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+            this.BobSystem.SpriteBatch.Draw(this.PIPRenderTarget, this.PIPAt, Color.White);
             if (this.PIPFrame != null)
             {
                 this.BobSystem.SpriteBatch.Draw(this.PIPFrame, this.PIPAt, Color.White);
@@ -1051,7 +1019,6 @@ namespace TalviTro
         private static GameSystem TheInstance = null;
 
         private Rectangle DestRect = new Rectangle();
-        private DepthStencilBuffer drawDepthBuffer = null;
 
         public static bool Windowed
         {

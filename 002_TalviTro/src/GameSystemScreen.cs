@@ -11,7 +11,7 @@ namespace TalviTro
     {
         protected SpriteBatch batch;
         protected Game game;
-        public Microsoft.Xna.Framework.Graphics.Color BackgroundColor = Microsoft.Xna.Framework.Graphics.Color.Coral;
+        public Color BackgroundColor = Color.Coral;
 
 
         public Game GameInstance

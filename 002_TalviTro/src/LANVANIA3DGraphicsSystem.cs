@@ -8,7 +8,6 @@ namespace TalviTro
     using Microsoft.Xna.Framework.Content;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.GamerServices;
-    using Xclna.Xna.Animation360;
     using BoxCollider;
 
     public class LANVANIA3DGraphicsSystem
@@ -123,7 +122,10 @@ namespace TalviTro
         internal Texture2D shadowMap;
         RenderTarget2D shadowRenderTarget2;
         internal Texture2D shadowMap2;
-        DepthStencilBuffer shadowDepthBuffer;
+
+        // The depth compares of the two old-style shadow passes and of the new-style one.
+        private static readonly DepthStencilState DepthGreaterEqual = new DepthStencilState { DepthBufferFunction = CompareFunction.GreaterEqual };
+        private static readonly DepthStencilState DepthLess = new DepthStencilState { DepthBufferFunction = CompareFunction.Less };
 
         public bool AllowShadowMaps = false;
         public bool DrawingShadowMap = false;
@@ -209,14 +211,10 @@ namespace TalviTro
 
             SplitScreenType = SplitScreenTypes.None;
             
-            // Throws if none of the four depth-stencil formats is supported by the hardware
-            // adapter.
+            // Throws if neither of the two depth-stencil formats is supported by the adapter.
             Device.PreferredDepthStencilFormat = SelectStencilMode();
 
-            Device.GraphicsDevice.SamplerStates[0].MinFilter = TextureFilter.Anisotropic;
-            Device.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Linear;
-            Device.GraphicsDevice.SamplerStates[0].MipFilter = TextureFilter.Linear;
-            Device.GraphicsDevice.SamplerStates[0].MaxAnisotropy = 4;
+            Device.GraphicsDevice.SamplerStates[0] = SamplerState.AnisotropicWrap;
 
             #region shadowmap preparation
             if (AllowShadowMaps)
@@ -227,14 +225,16 @@ namespace TalviTro
                     // Old version
                     SurfaceFormat shadowMapFormat = SurfaceFormat.Single;
                     // This overrides the Single format chosen above, so the old path always asks
-                    // for Rgba32 first.
-                    shadowMapFormat = SurfaceFormat.Rgba32;
-                    if (!GraphicsAdapter.DefaultAdapter.CheckDeviceFormat(DeviceType.Hardware, 
-                        GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Format,
-                        TextureUsage.None,
-                        QueryUsages.None, 
-                        ResourceType.RenderTarget,
-                        shadowMapFormat))
+                    // for Color first.
+                    shadowMapFormat = SurfaceFormat.Color;
+                    SurfaceFormat selectedFormat;
+                    DepthFormat selectedDepthFormat;
+                    int selectedMultiSampleCount;
+                    if (!GraphicsAdapter.DefaultAdapter.QueryRenderTargetFormat(Device.GraphicsProfile,
+                        shadowMapFormat,
+                        DepthFormat.None,
+                        0,
+                        out selectedFormat, out selectedDepthFormat, out selectedMultiSampleCount))
                     {
                         // Nope.  Fallback?  Take what we can get, someone has a low-end video card.
                         // Choose the current display format instead.
@@ -244,73 +244,62 @@ namespace TalviTro
                         shadowMapFormat = SurfaceFormat.Color;
                     }
 
+                    // Choose the depth buffer we'll use for rendering in the RT; each target carries
+                    // its own.
+                    DepthFormat shadowDepthFormat = DepthFormat.Depth24Stencil8;
+                    if (!GraphicsAdapter.DefaultAdapter.QueryRenderTargetFormat(Device.GraphicsProfile,
+                                                                                shadowMapFormat,
+                                                                                DepthFormat.Depth24Stencil8,
+                                                                                Device.GraphicsDevice.PresentationParameters.MultiSampleCount,
+                                                                                out selectedFormat, out selectedDepthFormat, out selectedMultiSampleCount))
+                    {
+                        // The chip doesn't support a multi-sample Depth24Stencil8 surface of the
+                        // desired size, so the format of the device's depth buffer is taken instead.
+                        shadowDepthFormat = Device.GraphicsDevice.PresentationParameters.DepthStencilFormat;
+                    }
+
                     // Create the shadowMap rendertarget.
                     // If the multiple shadow map shader isn't working properly, try lowering this to 512
                     shadowRenderTarget = new RenderTarget2D(Device.GraphicsDevice,
                                                                  1024,
                                                                  1024,
-                                                                 1,
+                                                                 false,
                                                                  shadowMapFormat,
-                                                                 Device.GraphicsDevice.PresentationParameters.MultiSampleType,
-                                                                 Device.GraphicsDevice.PresentationParameters.MultiSampleQuality,
+                                                                 shadowDepthFormat,
+                                                                 Device.GraphicsDevice.PresentationParameters.MultiSampleCount,
                                                                  RenderTargetUsage.PreserveContents);
 
                     shadowRenderTarget2 = new RenderTarget2D(Device.GraphicsDevice,
                                                                  1024,
                                                                  1024,
-                                                                 1,
+                                                                 false,
                                                                  shadowMapFormat,
-                                                                 Device.GraphicsDevice.PresentationParameters.MultiSampleType,
-                                                                 Device.GraphicsDevice.PresentationParameters.MultiSampleQuality,
+                                                                 shadowDepthFormat,
+                                                                 Device.GraphicsDevice.PresentationParameters.MultiSampleCount,
                                                                  RenderTargetUsage.PreserveContents);
-
-                    // Create the depth buffer we'll use for rendering in the RT.
-                    if (GraphicsAdapter.DefaultAdapter.CheckDepthStencilMatch(DeviceType.Hardware,
-                                                                              GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Format,
-                                                                              shadowRenderTarget.Format,
-                                                                              DepthFormat.Depth24Stencil8Single))
-                    {
-                        shadowDepthBuffer = new DepthStencilBuffer(shadowRenderTarget.GraphicsDevice,
-                                                                        shadowRenderTarget.Width,
-                                                                        shadowRenderTarget.Height,
-                                                                        DepthFormat.Depth24Stencil8Single,
-                                                                        shadowRenderTarget.MultiSampleType,
-                                                                        shadowRenderTarget.MultiSampleQuality);
-                    }
-                    else
-                    {
-                        // The chip doesn't support a multi-sample Depth24Stencil8Single surface of the
-                        // desired size, so a depth buffer is created with the format of the
-                        // device's depth buffer instead.
-                        shadowDepthBuffer = new DepthStencilBuffer(shadowRenderTarget.GraphicsDevice,
-                                                                 shadowRenderTarget.Width,
-                                                                 shadowRenderTarget.Height,
-                                                                 shadowRenderTarget.GraphicsDevice.DepthStencilBuffer.Format,
-                                                                 shadowRenderTarget.MultiSampleType,
-                                                                 shadowRenderTarget.MultiSampleQuality);
-                    }
                 }
                 else
                 {
                     // New Version
-                    SurfaceFormat shadowMapFormat = SurfaceFormat.Unknown;
+                    SurfaceFormat shadowMapFormat = SurfaceFormat.Color;
+                    SurfaceFormat selectedFormat;
+                    DepthFormat selectedDepthFormat;
+                    int selectedMultiSampleCount;
                     // Prefers a 32-bit float target, then a 16-bit one. If neither is supported
-                    // the format stays Unknown.
-                    if (GraphicsAdapter.DefaultAdapter.CheckDeviceFormat(DeviceType.Hardware,
-                                                                         GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Format,
-                                                                         TextureUsage.Linear,
-                                                                         QueryUsages.None,
-                                                                         ResourceType.RenderTarget,
-                                                                         SurfaceFormat.Single))
+                    // the format stays Color.
+                    if (GraphicsAdapter.DefaultAdapter.QueryRenderTargetFormat(Device.GraphicsProfile,
+                                                                               SurfaceFormat.Single,
+                                                                               DepthFormat.Depth24,
+                                                                               0,
+                                                                               out selectedFormat, out selectedDepthFormat, out selectedMultiSampleCount))
                     {
                         shadowMapFormat = SurfaceFormat.Single;
                     }
-                    else if (GraphicsAdapter.DefaultAdapter.CheckDeviceFormat(DeviceType.Hardware,
-                                                                              GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Format,
-                                                                              TextureUsage.Linear,
-                                                                              QueryUsages.None,
-                                                                              ResourceType.RenderTarget,
-                                                                              SurfaceFormat.HalfSingle))
+                    else if (GraphicsAdapter.DefaultAdapter.QueryRenderTargetFormat(Device.GraphicsProfile,
+                                                                                    SurfaceFormat.HalfSingle,
+                                                                                    DepthFormat.Depth24,
+                                                                                    0,
+                                                                                    out selectedFormat, out selectedDepthFormat, out selectedMultiSampleCount))
                     {
                         shadowMapFormat = SurfaceFormat.HalfSingle;
                     }
@@ -318,18 +307,15 @@ namespace TalviTro
                     shadowRenderTarget = new RenderTarget2D(Device.GraphicsDevice,
                                                             shadowMapWidthHeight,
                                                             shadowMapWidthHeight,
-                                                            1,
-                                                            shadowMapFormat);
-                    shadowDepthBuffer = new DepthStencilBuffer(Device.GraphicsDevice,
-                                                               shadowMapWidthHeight,
-                                                               shadowMapWidthHeight,
-                                                               DepthFormat.Depth24);
+                                                            false,
+                                                            shadowMapFormat,
+                                                            DepthFormat.Depth24);
 
                     // Create the shadow map ShaderEffect
                     DrawShadowsEffect = gameSystem.ContentMgr.Load<Effect>("Effects\\MSShadowMap");
 
                     // Create shadow overlay RenderTarget
-                    shadowsRenderTarget = new RenderTarget2D(Device.GraphicsDevice, GameSystem.WindowInfo.ScreenWidth, GameSystem.WindowInfo.ScreenHeight, 1, SurfaceFormat.Color);
+                    shadowsRenderTarget = new RenderTarget2D(Device.GraphicsDevice, GameSystem.WindowInfo.ScreenWidth, GameSystem.WindowInfo.ScreenHeight, false, SurfaceFormat.Color, Device.GraphicsDevice.PresentationParameters.DepthStencilFormat);
                 }
             }
             #endregion
@@ -394,28 +380,24 @@ namespace TalviTro
         }
 
         /// <summary>
-        /// Returns the first depth-stencil format in order 24/8, 24/8 single, 24/4, 15/1 that the
-        /// hardware adapter supports with its display format.
+        /// Returns the first depth-stencil format in order 24/8, 16 that the adapter supports with
+        /// its display format.
         /// </summary>
         private DepthFormat SelectStencilMode()
         {
             GraphicsAdapter d3dAdapter = GraphicsAdapter.DefaultAdapter;
             SurfaceFormat adapterFormat = d3dAdapter.CurrentDisplayMode.Format;
 
-            const DeviceType deviceType = DeviceType.Hardware;
+            SurfaceFormat selectedFormat;
+            DepthFormat selectedDepthFormat;
+            int selectedMultiSampleCount;
 
             // Get the allowable stencil formats
-            if (d3dAdapter.CheckDepthStencilMatch(deviceType, adapterFormat, adapterFormat, DepthFormat.Depth24Stencil8))
+            if (d3dAdapter.QueryRenderTargetFormat(Device.GraphicsProfile, adapterFormat, DepthFormat.Depth24Stencil8, 0, out selectedFormat, out selectedDepthFormat, out selectedMultiSampleCount))
                 return DepthFormat.Depth24Stencil8;
 
-            if (d3dAdapter.CheckDepthStencilMatch(deviceType, adapterFormat, adapterFormat, DepthFormat.Depth24Stencil8Single))
-                return DepthFormat.Depth24Stencil8Single;
-
-            if (d3dAdapter.CheckDepthStencilMatch(deviceType, adapterFormat, adapterFormat, DepthFormat.Depth24Stencil4))
-                return DepthFormat.Depth24Stencil4;
-
-            if (d3dAdapter.CheckDepthStencilMatch(deviceType, adapterFormat, adapterFormat, DepthFormat.Depth15Stencil1))
-                return DepthFormat.Depth15Stencil1;
+            if (d3dAdapter.QueryRenderTargetFormat(Device.GraphicsProfile, adapterFormat, DepthFormat.Depth16, 0, out selectedFormat, out selectedDepthFormat, out selectedMultiSampleCount))
+                return DepthFormat.Depth16;
 
             // Found nothing, throw the exception
             throw new ApplicationException("Could Not Find Stencil Buffer for Default Adapter");
@@ -457,7 +439,7 @@ namespace TalviTro
 
         protected void CreateEffect()
         {
-            GlobalBasicEffect = new BasicEffect(Device.GraphicsDevice, null);
+            GlobalBasicEffect = new BasicEffect(Device.GraphicsDevice);
             GlobalBasicEffect.Alpha = 1.0f;
 
             GlobalBasicEffect.DiffuseColor = new Vector3(1f, 1f, 1f);
@@ -629,20 +611,14 @@ namespace TalviTro
             #endregion
 
             // now for renderstate things...
-            Device.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            Device.GraphicsDevice.RenderState.DepthBufferEnable = true;
-
-            // During a shadow pass the caller has already set the depth compare (GreaterEqual or
-            // Less), so it must not be reset to LessEqual here.
+            // During a shadow pass the caller has already set the depth state, with the compare
+            // GreaterEqual or Less, so it must not be reset to the default LessEqual here.
             if (this.DrawingShadowMap == false)
             {
-                Device.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.LessEqual;
+                Device.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             }
 
-            Device.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            Device.GraphicsDevice.RenderState.AlphaTestEnable = false;
-            Device.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            Device.GraphicsDevice.RenderState.DestinationBlend = Blend.Zero;
+            Device.GraphicsDevice.BlendState = BlendState.Opaque;
 
             LastWorldModuleLit = -1;
             // SortForward is read by the objects' comparison to choose near-to-far order, so it
@@ -650,11 +626,10 @@ namespace TalviTro
             SortForward = true;
             FrontToBackObjects.Sort();
 
-            Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
 
             MultilightShader.Effect.CurrentTechnique = MultilightShader.Effect.Techniques["MultipleLights"];
 
-            MultilightShader.Effect.Begin();
             for (DrawModelIterator = 0; DrawModelIterator < FrontToBackObjects.Count; ++DrawModelIterator)
             {
                 // The sky is moved to the camera's X and Z every frame, so it never gets nearer as
@@ -669,14 +644,12 @@ namespace TalviTro
                     FrontToBackObjects[DrawModelIterator].DrawWithMultilightShader_Normal();
                 }
             }
-            MultilightShader.Effect.End();
 
 
             // Second pass over the same list that draws only bump-mapped objects on top, so the
             // list is cleared only after both passes.
             MultilightShader.Effect.CurrentTechnique = MultilightShader.Effect.Techniques["MultipleLights_Bumped"];
 
-            MultilightShader.Effect.Begin();
             for (DrawModelIterator = 0; DrawModelIterator < FrontToBackObjects.Count; ++DrawModelIterator)
             {
                 if (FrontToBackObjects[DrawModelIterator].IsSky == false && FrontToBackObjects[DrawModelIterator].HasBumpmapping == true)
@@ -684,7 +657,6 @@ namespace TalviTro
                     FrontToBackObjects[DrawModelIterator].DrawWithMultilightShader_Bumped();
                 }
             }
-            MultilightShader.Effect.End();
 
             FrontToBackObjects.Clear();
 
@@ -835,8 +807,6 @@ namespace TalviTro
 
             // draw all world module objects
             // First draw objects in correct order to cast a shadow
-            DrawShadowsEffect.Begin();
-
             for (DrawModelIterator = 0; DrawModelIterator < FrontToBackObjects.Count; ++DrawModelIterator)
             {
                 if (FrontToBackObjects[DrawModelIterator].IsSky == false)
@@ -844,8 +814,6 @@ namespace TalviTro
                     FrontToBackObjects[DrawModelIterator].DrawAsShadow();
                 }
             }
-
-            DrawShadowsEffect.End();
 
             FrontToBackObjects.Clear();
 
@@ -893,7 +861,6 @@ namespace TalviTro
             // draw all world module objects
             // First draw objects in correct order to cast a shadow
             DrawShadowsEffect.CurrentTechnique = DrawShadowsEffect.Techniques["ShadowRender"];
-            DrawShadowsEffect.Begin();
 
             for (DrawModelIterator = 0; DrawModelIterator < FrontToBackObjects.Count; ++DrawModelIterator)
             {
@@ -902,8 +869,6 @@ namespace TalviTro
                     FrontToBackObjects[DrawModelIterator].DrawAsOverlay();
                 }
             }
-
-            DrawShadowsEffect.End();
 
             FrontToBackObjects.Clear();
 
@@ -1023,13 +988,10 @@ namespace TalviTro
                         Matrix lightWorldMatrix = Matrix.Invert(this.ShadowViewMatrix);
                         this.shadowLightPos = new Vector3(lightWorldMatrix.M41, lightWorldMatrix.M42, lightWorldMatrix.M43);
 
-                        // Set Shadow device into RenderTarget AND the correct Depth Buffer.
-                        Device.GraphicsDevice.SetRenderTarget(0, shadowRenderTarget);
-                        // The shadow target is 1024 square and the back-buffer depth buffer may
-                        // not match it, so a depth buffer sized to the target is swapped in. The
-                        // old one must be put back after both passes.
-                        DepthStencilBuffer oldDepthBuf = Device.GraphicsDevice.DepthStencilBuffer;
-                        Device.GraphicsDevice.DepthStencilBuffer = shadowDepthBuffer;
+                        // Set Shadow device into RenderTarget AND the correct Depth Buffer. The
+                        // shadow target is 1024 square and the back-buffer depth buffer may not
+                        // match it, so the target carries a depth buffer of its own size.
+                        Device.GraphicsDevice.SetRenderTarget(shadowRenderTarget);
 
                         // Clear the back buffer white and the z-buffer to 0
                         Device.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 0.0f, 0);
@@ -1043,36 +1005,35 @@ namespace TalviTro
                         // In pass 2 they are skipped, and only animated objects of world module 1
                         // are drawn.
                         this.GenerateShadowPass = 1.0f;
-                        Device.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.GreaterEqual;
+                        Device.GraphicsDevice.DepthStencilState = DepthGreaterEqual;
                         Draw(ref gt, ref this.shadowLightPos, ref ShadowViewMatrix, ref ShadowProjectionMatrix);
 
-                        // Switching the render target resolves the first target, so GetTexture on
-                        // shadowRenderTarget is only valid after this call, not before.
-                        Device.GraphicsDevice.SetRenderTarget(0, shadowRenderTarget2);
-                        shadowMap = shadowRenderTarget.GetTexture();
+                        // Switching the render target resolves the first target, so
+                        // shadowRenderTarget can only be read as a texture after this call.
+                        Device.GraphicsDevice.SetRenderTarget(shadowRenderTarget2);
+                        shadowMap = shadowRenderTarget;
 
-                        // Clear the back buffer white
-                        Device.GraphicsDevice.Clear(ClearOptions.Target, Color.White, 0.0f, 0);
+                        // Clear the back buffer white and the z-buffer to 1. The second target has
+                        // its own depth buffer, so this pass does not test against pass 1's depths.
+                        Device.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1.0f, 0);
 
                         this.GenerateShadowPass = 2.0f;
-                        Device.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.Less;
+                        Device.GraphicsDevice.DepthStencilState = DepthLess;
                         Draw(ref gt, ref this.shadowLightPos, ref ShadowViewMatrix, ref ShadowProjectionMatrix);
 
                         // Restore the standard render device...
                         if (GameSystem.NeedsAdditionalRenderTarget == true)
                         {
-                            Device.GraphicsDevice.SetRenderTarget(0, GameSystem.renderTarget);
+                            Device.GraphicsDevice.SetRenderTarget(GameSystem.renderTarget);
                         }
                         else
                         {
-                            Device.GraphicsDevice.SetRenderTarget(0, null);
+                            Device.GraphicsDevice.SetRenderTarget(null);
                         }
-
-                        Device.GraphicsDevice.DepthStencilBuffer = oldDepthBuf;
 
                         // The second texture can only be read after its target is unbound by the
                         // restore above.
-                        shadowMap2 = shadowRenderTarget2.GetTexture();
+                        shadowMap2 = shadowRenderTarget2;
 
                         this.DrawingShadowMap = false;
                     }
@@ -1126,7 +1087,7 @@ namespace TalviTro
                 if (AllowShadowMaps == true && GameSystem.UseNewShadowMaps == true)
                 {
                     // Render the shadow overlay to a rendertarget
-                    Device.GraphicsDevice.SetRenderTarget(0, shadowsRenderTarget);
+                    Device.GraphicsDevice.SetRenderTarget(shadowsRenderTarget);
 
                     // Clear current target / depth buffer
                     Device.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);
@@ -1144,15 +1105,15 @@ namespace TalviTro
                     // Restore the standard render device...
                     if (GameSystem.NeedsAdditionalRenderTarget == true)
                     {
-                        Device.GraphicsDevice.SetRenderTarget(0, GameSystem.renderTarget);
+                        Device.GraphicsDevice.SetRenderTarget(GameSystem.renderTarget);
                     }
                     else
                     {
-                        Device.GraphicsDevice.SetRenderTarget(0, null);
+                        Device.GraphicsDevice.SetRenderTarget(null);
                     }
 
                     // Set the shadow overlay
-                    shadows = this.shadowsRenderTarget.GetTexture();
+                    shadows = this.shadowsRenderTarget;
                 }
                 #endregion
             }
@@ -1179,11 +1140,7 @@ namespace TalviTro
 
             // Draw leaves blend state set by the alpha pass, so opaque blending is restored for
             // whatever renders after the 3D system.
-            Device.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            Device.GraphicsDevice.RenderState.AlphaTestEnable = false;
-
-            Device.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            Device.GraphicsDevice.RenderState.DestinationBlend = Blend.Zero;
+            Device.GraphicsDevice.BlendState = BlendState.Opaque;
         }
         #region Microsoft Shadow Mapping
 
@@ -1223,16 +1180,14 @@ namespace TalviTro
         private Matrix LightProjectionForShadows;
         /// <summary>
         /// Renders shadow casters from the global point light toward object 1 of world module 1
-        /// into the 2048 target. It restores the render target and depth buffer and then returns
-        /// the resolved texture.
+        /// into the 2048 target. It restores the render target, which brings back its depth buffer,
+        /// and then returns the resolved target.
         /// </summary>
         private Texture2D MSCreateShadowMap(ref GameTime gt)
         {
-            Device.GraphicsDevice.RenderState.DepthBufferFunction = CompareFunction.Less;
+            Device.GraphicsDevice.DepthStencilState = DepthLess;
 
-            Device.GraphicsDevice.SetRenderTarget(0, shadowRenderTarget);
-            DepthStencilBuffer oldBackBufferDepthBuffer = Device.GraphicsDevice.DepthStencilBuffer;
-            Device.GraphicsDevice.DepthStencilBuffer = shadowDepthBuffer;
+            Device.GraphicsDevice.SetRenderTarget(shadowRenderTarget);
 
             // Cleared to black with depth 1, so areas with no caster keep the far value.
             Device.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);
@@ -1252,9 +1207,6 @@ namespace TalviTro
             this.DrawShadowsEffect.Parameters["g_mCameraView"].SetValue(this.CurrentViewMatrix);
             this.DrawShadowsEffect.Parameters["g_mCameraProj"].SetValue(this.CurrentProjectionMatrix);
             DrawShadowsEffect.Parameters["g_LightPos"].SetValue(Light_GlobalPoint.Position);
-            // Parameters were set outside Begin, and CommitChanges pushes them to the device
-            // before drawing.
-            DrawShadowsEffect.CommitChanges();
 
             DrawShadowsEffect.CurrentTechnique = DrawShadowsEffect.Techniques["ShadowMapRender"];
 
@@ -1264,24 +1216,19 @@ namespace TalviTro
             // same choice must be made here, or later passes draw to the wrong surface.
             if (GameSystem.NeedsAdditionalRenderTarget == true)
             {
-                Device.GraphicsDevice.SetRenderTarget(0, GameSystem.renderTarget);
+                Device.GraphicsDevice.SetRenderTarget(GameSystem.renderTarget);
             }
             else
             {
-                Device.GraphicsDevice.SetRenderTarget(0, null);
+                Device.GraphicsDevice.SetRenderTarget(null);
             }
 
-
-            Device.GraphicsDevice.DepthStencilBuffer = oldBackBufferDepthBuffer;
-            return shadowRenderTarget.GetTexture();
+            return shadowRenderTarget;
         }
 
         private void CreateShadowMap(ref GameTime gt)
         {
-            Device.GraphicsDevice.SetRenderTarget(0, shadowRenderTarget);
-
-            DepthStencilBuffer oldBackBufferDepthBuffer = Device.GraphicsDevice.DepthStencilBuffer;
-            Device.GraphicsDevice.DepthStencilBuffer = shadowDepthBuffer;
+            Device.GraphicsDevice.SetRenderTarget(shadowRenderTarget);
 
             Device.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1.0f, 0);
 
@@ -1292,17 +1239,14 @@ namespace TalviTro
 
             if (GameSystem.NeedsAdditionalRenderTarget == true)
             {
-                Device.GraphicsDevice.SetRenderTarget(0, GameSystem.renderTarget);
+                Device.GraphicsDevice.SetRenderTarget(GameSystem.renderTarget);
             }
             else
             {
-                Device.GraphicsDevice.SetRenderTarget(0, null);
+                Device.GraphicsDevice.SetRenderTarget(null);
             }
 
-
-            Device.GraphicsDevice.DepthStencilBuffer = oldBackBufferDepthBuffer;
-
-            shadowMap = shadowRenderTarget.GetTexture();
+            shadowMap = shadowRenderTarget;
         }
 
         /// <summary>
@@ -1459,7 +1403,7 @@ namespace TalviTro
         /// <summary>
         /// Copies every vertex position of the collision mesh into one array and adds each indexed
         /// triangle. Indices are shifted by the vertex offset of earlier meshes plus each part's
-        /// BaseVertex.
+        /// VertexOffset. A mesh's parts share the vertex and index buffers of its first part.
         /// </summary>
         public void CreateCollisionObject(int ModelNumber)
         {
@@ -1470,16 +1414,8 @@ namespace TalviTro
             int tempdatasize;
             foreach (ModelMesh mesh in Models[ModelNumber].CollisionMesh.Meshes)
             {
-                tempcount = mesh.VertexBuffer.SizeInBytes / mesh.MeshParts[0].VertexStride;
-
-                if (mesh.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
-                {
-                    tempdatasize = mesh.IndexBuffer.SizeInBytes / sizeof(short);
-                }
-                else
-                {
-                    tempdatasize = mesh.IndexBuffer.SizeInBytes / sizeof(int);
-                }
+                tempcount = mesh.MeshParts[0].VertexBuffer.VertexCount;
+                tempdatasize = mesh.MeshParts[0].IndexBuffer.IndexCount;
 
                 tempvertlist += tempcount;
                 temptrilist += tempdatasize / 3;
@@ -1494,14 +1430,14 @@ namespace TalviTro
 
             foreach (ModelMesh mesh in Models[ModelNumber].CollisionMesh.Meshes)
             {
-                ti = mesh.VertexBuffer.SizeInBytes / mesh.MeshParts[0].VertexStride;
+                ti = mesh.MeshParts[0].VertexBuffer.VertexCount;
 
                 // Only strides 16, 20, 24 and 32 are read. Any other layout leaves that mesh's
                 // slots at zero vectors.
-                if (mesh.MeshParts[0].VertexStride == 16)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 16)
                 {
                     VertexPositionColor[] temp = new VertexPositionColor[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
@@ -1509,30 +1445,30 @@ namespace TalviTro
                     }
                 }
 
-                if (mesh.MeshParts[0].VertexStride == 20)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 20)
                 {
                     VertexPositionTexture[] temp = new VertexPositionTexture[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
                         trilist[i + offset] = temp[i].Position;
                     }
                 }
-                if (mesh.MeshParts[0].VertexStride == 24)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 24)
                 {
                     VertexPositionColorTexture[] temp = new VertexPositionColorTexture[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
                         trilist[i + offset] = temp[i].Position;
                     }
                 }
-                if (mesh.MeshParts[0].VertexStride == 32)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 32)
                 {
                     VertexPositionNormalTexture[] temp = new VertexPositionNormalTexture[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
@@ -1542,10 +1478,10 @@ namespace TalviTro
 
                 int tris = 0;
 
-                if (mesh.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
+                if (mesh.MeshParts[0].IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
                 {
-                    short[] ibd = new short[mesh.IndexBuffer.SizeInBytes / sizeof(short)];
-                    mesh.IndexBuffer.GetData(ibd);
+                    short[] ibd = new short[mesh.MeshParts[0].IndexBuffer.IndexCount];
+                    mesh.MeshParts[0].IndexBuffer.GetData(ibd);
 
                     int di = 0;
                     foreach (ModelMeshPart mp in mesh.MeshParts)
@@ -1556,8 +1492,8 @@ namespace TalviTro
                             for (i = 0; i < 3; i++)
                             {
                                 // Example: the second mesh after a first mesh with 100 vertices,
-                                // part BaseVertex 0 and stored index 5 reads trilist[105].
-                                index[i] = ibd[i + di] + offset + mp.BaseVertex;
+                                // part VertexOffset 0 and stored index 5 reads trilist[105].
+                                index[i] = ibd[i + di] + offset + mp.VertexOffset;
                             }
 
                             Models[ModelNumber].CollisionObject.addTriangle(trilist[index[0]], trilist[index[1]], trilist[index[2]]);
@@ -1569,8 +1505,8 @@ namespace TalviTro
                 }
                 else
                 {
-                    int[] ibd = new int[mesh.IndexBuffer.SizeInBytes / sizeof(int)];
-                    mesh.IndexBuffer.GetData(ibd);
+                    int[] ibd = new int[mesh.MeshParts[0].IndexBuffer.IndexCount];
+                    mesh.MeshParts[0].IndexBuffer.GetData(ibd);
 
                     int di = 0;
                     foreach (ModelMeshPart mp in mesh.MeshParts)
@@ -1580,7 +1516,7 @@ namespace TalviTro
                             int[] index = new int[3];
                             for (i = 0; i < 3; i++)
                             {
-                                index[i] = ibd[i + di] + offset + mp.BaseVertex;
+                                index[i] = ibd[i + di] + offset + mp.VertexOffset;
                             }
 
                             Models[ModelNumber].CollisionObject.addTriangle(trilist[index[0]], trilist[index[1]], trilist[index[2]]);
@@ -1611,16 +1547,8 @@ namespace TalviTro
             int tempdatasize;
             foreach (ModelMesh mesh in Models[ModelNumber].CollisionMesh.Meshes)
             {
-                tempcount = mesh.VertexBuffer.SizeInBytes / mesh.MeshParts[0].VertexStride;
-
-                if (mesh.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
-                {
-                    tempdatasize = mesh.IndexBuffer.SizeInBytes / sizeof(short);
-                }
-                else
-                {
-                    tempdatasize = mesh.IndexBuffer.SizeInBytes / sizeof(int);
-                }
+                tempcount = mesh.MeshParts[0].VertexBuffer.VertexCount;
+                tempdatasize = mesh.MeshParts[0].IndexBuffer.IndexCount;
 
                 tempvertlist += tempcount;
                 temptrilist += tempdatasize / 3;
@@ -1635,12 +1563,12 @@ namespace TalviTro
 
             foreach (ModelMesh mesh in Models[ModelNumber].CollisionMesh.Meshes)
             {
-                ti = mesh.VertexBuffer.SizeInBytes / mesh.MeshParts[0].VertexStride;
+                ti = mesh.MeshParts[0].VertexBuffer.VertexCount;
 
-                if (mesh.MeshParts[0].VertexStride == 16)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 16)
                 {
                     VertexPositionColor[] temp = new VertexPositionColor[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
@@ -1648,30 +1576,30 @@ namespace TalviTro
                     }
                 }
 
-                if (mesh.MeshParts[0].VertexStride == 20)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 20)
                 {
                     VertexPositionTexture[] temp = new VertexPositionTexture[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
                         trilist[i + offset] = temp[i].Position;
                     }
                 }
-                if (mesh.MeshParts[0].VertexStride == 24)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 24)
                 {
                     VertexPositionColorTexture[] temp = new VertexPositionColorTexture[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
                         trilist[i + offset] = temp[i].Position;
                     }
                 }
-                if (mesh.MeshParts[0].VertexStride == 32)
+                if (mesh.MeshParts[0].VertexBuffer.VertexDeclaration.VertexStride == 32)
                 {
                     VertexPositionNormalTexture[] temp = new VertexPositionNormalTexture[ti];
-                    mesh.VertexBuffer.GetData(temp);
+                    mesh.MeshParts[0].VertexBuffer.GetData(temp);
 
                     for (i = 0; i < ti; i++)
                     {
@@ -1681,10 +1609,10 @@ namespace TalviTro
 
                 int tris = 0;
 
-                if (mesh.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
+                if (mesh.MeshParts[0].IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
                 {
-                    short[] ibd = new short[mesh.IndexBuffer.SizeInBytes / sizeof(short)];
-                    mesh.IndexBuffer.GetData(ibd);
+                    short[] ibd = new short[mesh.MeshParts[0].IndexBuffer.IndexCount];
+                    mesh.MeshParts[0].IndexBuffer.GetData(ibd);
 
                     int di = 0;
                     foreach (ModelMeshPart mp in mesh.MeshParts)
@@ -1694,7 +1622,7 @@ namespace TalviTro
                             int[] index = new int[3];
                             for (i = 0; i < 3; i++)
                             {
-                                index[i] = ibd[i + di] + offset + mp.BaseVertex;
+                                index[i] = ibd[i + di] + offset + mp.VertexOffset;
                             }
 
                             Models[ModelNumber].CollisionObject2.addTriangle(trilist[index[0]], trilist[index[1]], trilist[index[2]]);
@@ -1706,8 +1634,8 @@ namespace TalviTro
                 }
                 else
                 {
-                    int[] ibd = new int[mesh.IndexBuffer.SizeInBytes / sizeof(int)];
-                    mesh.IndexBuffer.GetData(ibd);
+                    int[] ibd = new int[mesh.MeshParts[0].IndexBuffer.IndexCount];
+                    mesh.MeshParts[0].IndexBuffer.GetData(ibd);
 
                     int di = 0;
                     foreach (ModelMeshPart mp in mesh.MeshParts)
@@ -1717,7 +1645,7 @@ namespace TalviTro
                             int[] index = new int[3];
                             for (i = 0; i < 3; i++)
                             {
-                                index[i] = ibd[i + di] + offset + mp.BaseVertex;
+                                index[i] = ibd[i + di] + offset + mp.VertexOffset;
                             }
 
                             Models[ModelNumber].CollisionObject2.addTriangle(trilist[index[0]], trilist[index[1]], trilist[index[2]]);
@@ -2327,19 +2255,16 @@ namespace TalviTro
         public void SetSkyEffect_SkyColor(float r, float g, float b)
         {
             SkyEffect.Parameters["skyColor"].SetValue(new Vector4(r, g, b, 1.0f));
-            SkyEffect.CommitChanges();
         }
 
         public void SetSkyEffect_SkyColor2(float r, float g, float b)
         {
             SkyEffect.Parameters["skyColor2"].SetValue(new Vector4(r, g, b, 1.0f));
-            SkyEffect.CommitChanges();
         }
 
         public void SetSkyEffect_CloudColor(float r, float g, float b)
         {
             SkyEffect.Parameters["cloudColor"].SetValue(new Vector4(r, g, b, 1.0f));
-            SkyEffect.CommitChanges();
         }
 
         /// <summary>

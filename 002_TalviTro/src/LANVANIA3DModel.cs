@@ -4,9 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using AvatarCustomAnimation;
-using Xclna.Xna.Animation360;
-
 using CollisionMesh=BoxCollider.CollisionMesh;
 
 namespace TalviTro

@@ -623,13 +623,13 @@ namespace TalviTro
             System.MultilightShader.worldViewProjLight.SetValue(worldViewProjLight);
 
             // Set Primitive 
-            System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
 
             // Iterate over all the passes for this Material Paradigm
             for (int i = 0; i < System.MultilightShader.Effect.CurrentTechnique.Passes.Count; i++)
             {
                 // Start this pass
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Begin();
+                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                 // Iterate all the Model subparts
                 for (int ii = 0; ii < System.Models[ModelNumber].Mesh.Meshes.Count; ii++)
@@ -662,7 +662,7 @@ namespace TalviTro
                     }
 
                     // apply any other per-pass information
-                    System.MultilightShader.Effect.CommitChanges();
+                    System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                     // Iterate all the Model subpart primatives
                     for (int iii = 0; iii < System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts.Count; iii++)
@@ -671,21 +671,16 @@ namespace TalviTro
                         if (System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount > 0)
                         {
                             // Set Transform
-                            System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexDeclaration;
-                            System.Device.GraphicsDevice.Vertices[0].SetSource
-                                (System.Models[ModelNumber].Mesh.Meshes[ii].VertexBuffer,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StreamOffset,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexStride);
-                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].IndexBuffer;
+                            System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexBuffer);
+                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].IndexBuffer;
                             System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].BaseVertex, 0,
+                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexOffset, 0,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].NumVertices,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StartIndex,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount);
                         }
                     }              
                 }
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].End();
             }
         }
 
@@ -727,17 +722,17 @@ namespace TalviTro
             if (UsePerPartData == false) return;
 
             // Set Primitive 
-            if (SingleSidedAlpha) System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            else System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+            if (SingleSidedAlpha) System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+            else System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
             // Iterate over all the passes for this Material Paradigm
             for (int i = 0; i < System.MultilightShader.Effect.CurrentTechnique.Passes.Count; i++)
             {
                 // Start this pass
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Begin();
+                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
                 // With single-sided alpha, only pass 0 culls back faces; later passes draw both
                 // sides.
-                if ((SingleSidedAlpha) && (i != 0)) { System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None; }
+                if ((SingleSidedAlpha) && (i != 0)) { System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone; }
 
                 // Iterate all the Model subparts
                 for (int ii = 0; ii < System.Models[ModelNumber].Mesh.Meshes.Count; ii++)
@@ -756,7 +751,7 @@ namespace TalviTro
                         System.MultilightShader.EmmisiveLightColor.SetValue(PartData[ii].EmmissiveColor);
 
                         // apply any other per-pass information
-                        System.MultilightShader.Effect.CommitChanges();
+                        System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                         // Iterate all the Model subpart primatives
                         for (int iii = 0; iii < System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts.Count; iii++)
@@ -765,14 +760,10 @@ namespace TalviTro
                             if (System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount > 0)
                             {
                                 // Set Transform
-                                System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexDeclaration;
-                                System.Device.GraphicsDevice.Vertices[0].SetSource
-                                    (System.Models[ModelNumber].Mesh.Meshes[ii].VertexBuffer,
-                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StreamOffset,
-                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexStride);
-                                System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].IndexBuffer;
+                                System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexBuffer);
+                                System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].IndexBuffer;
                                 System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].BaseVertex, 0,
+                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexOffset, 0,
                                     System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].NumVertices,
                                     System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StartIndex,
                                     System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount);
@@ -780,7 +771,6 @@ namespace TalviTro
                         }
                     }                   
                 }
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].End();
             }
         }
 
@@ -850,24 +840,21 @@ namespace TalviTro
             worldViewProjLight = ObjectMatrix * System.ShadowViewMatrix * System.ShadowProjectionMatrix;
             System.MultilightShader.worldViewProjLight.SetValue(worldViewProjLight);
 
-            // Start the effect that it'll use
-            System.MultilightShader.Effect.Begin();
-
             // Iterate over all the passes for this Material Paradigm
             for (int i = 0; i < System.MultilightShader.Effect.CurrentTechnique.Passes.Count; i++)
             {
                 // Start this pass
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Begin();
+                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                 // Reset the cull mode
-                System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                 // First pass is only alpha ones
                 if (i == 0)
                 {
                     if ((System.Models[ModelNumber].IsAlpha == false) || (SingleSidedAlpha))
-                        System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-                    else System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                        System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+                    else System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
                 }
 
                 // Iterate all the Model subparts
@@ -900,7 +887,7 @@ namespace TalviTro
                     }
 
                     // apply any other per-pass information
-                    System.MultilightShader.Effect.CommitChanges();
+                    System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                     // Iterate all the Model subpart primatives
                     for (int iii = 0; iii < System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts.Count; iii++)
@@ -909,25 +896,17 @@ namespace TalviTro
                         if (System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount > 0)
                         {
                             // Set Transform
-                            System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexDeclaration;
-                            System.Device.GraphicsDevice.Vertices[0].SetSource
-                                (System.Models[ModelNumber].Mesh.Meshes[ii].VertexBuffer,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StreamOffset,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexStride);
-                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].IndexBuffer;
+                            System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexBuffer);
+                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].IndexBuffer;
                             System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].BaseVertex, 0,
+                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexOffset, 0,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].NumVertices,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StartIndex,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount);
                         }
                     }
                 }
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].End();
             }
-
-            // Stop effect
-            System.MultilightShader.Effect.End();
 
             // Return now if we're rendering a shadow map
             if (System.DrawingShadowMap == true) { return; }
@@ -940,24 +919,21 @@ namespace TalviTro
             { System.MultilightShader.Effect.CurrentTechnique = System.MultilightShader.Effect.Techniques[System.BumpMapTechnique]; }
             else System.MultilightShader.Effect.CurrentTechnique = System.MultilightShader.Effect.Techniques[System.BumpMapAlphaTechnique];
 
-            // Start the effect that it'll use
-            System.MultilightShader.Effect.Begin();
-
             // Iterate over all the passes for this Material Paradigm
             for (int i = 0; i < System.MultilightShader.Effect.CurrentTechnique.Passes.Count; i++)
             {
                 // Start this pass
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Begin();
+                System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                 // Reset the cull mode
-                System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                 // First pass is only alpha ones
                 if (i == 0)
                 {
                     if (SingleSidedAlpha) 
-                        System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-                    else System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                        System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+                    else System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
                 }
 
                 // Iterate all the Model subparts
@@ -977,7 +953,7 @@ namespace TalviTro
                         System.MultilightShader.OtherTexture.SetValue(PartData[ii].OtherTexture);
 
                         // apply any other per-pass information
-                        System.MultilightShader.Effect.CommitChanges();
+                        System.MultilightShader.Effect.CurrentTechnique.Passes[i].Apply();
 
                         // Iterate all the Model subpart primatives
                         for (int iii = 0; iii < System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts.Count; iii++)
@@ -986,14 +962,10 @@ namespace TalviTro
                             if (System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount > 0)
                             {
                                 // Set Transform
-                                System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexDeclaration;
-                                System.Device.GraphicsDevice.Vertices[0].SetSource
-                                    (System.Models[ModelNumber].Mesh.Meshes[ii].VertexBuffer,
-                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StreamOffset,
-                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexStride);
-                                System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].IndexBuffer;
+                                System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexBuffer);
+                                System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].IndexBuffer;
                                 System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].BaseVertex, 0,
+                                    System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexOffset, 0,
                                     System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].NumVertices,
                                     System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StartIndex,
                                     System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount);
@@ -1001,11 +973,7 @@ namespace TalviTro
                         }
                     }
                 }
-                System.MultilightShader.Effect.CurrentTechnique.Passes[i].End();
             }
-
-            // Stop effect
-            System.MultilightShader.Effect.End();
         }
 
         // Draw the object with shaders and set it up only for being a shadow object
@@ -1017,16 +985,15 @@ namespace TalviTro
          
             // Set general parameters
             System.DrawShadowsEffect.Parameters["g_mWorld"].SetValue(ObjectMatrix);
-            System.DrawShadowsEffect.CommitChanges();
 
             // Iterate over all the passes for this Material Paradigm
             for (int i = 0; i < System.DrawShadowsEffect.CurrentTechnique.Passes.Count; i++)
             {
                 // Start this pass
-                System.DrawShadowsEffect.CurrentTechnique.Passes[i].Begin();
+                System.DrawShadowsEffect.CurrentTechnique.Passes[i].Apply();
 
                 // Reset the cull mode
-                System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+                System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
 
                 // Iterate all the Model subparts
                 for (int ii = 0; ii < System.Models[ModelNumber].Mesh.Meshes.Count; ii++)
@@ -1038,21 +1005,16 @@ namespace TalviTro
                         if (System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount > 0)
                         {
                             // Set Transform
-                            System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexDeclaration;
-                            System.Device.GraphicsDevice.Vertices[0].SetSource
-                                (System.Models[ModelNumber].Mesh.Meshes[ii].VertexBuffer,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StreamOffset,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexStride);
-                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].IndexBuffer;
+                            System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexBuffer);
+                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].IndexBuffer;
                             System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].BaseVertex, 0,
+                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexOffset, 0,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].NumVertices,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StartIndex,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount);
                         }
                     }
                 }
-                System.DrawShadowsEffect.CurrentTechnique.Passes[i].End();
             }
         }
 
@@ -1070,17 +1032,17 @@ namespace TalviTro
             for (int i = 0; i < System.DrawShadowsEffect.CurrentTechnique.Passes.Count; i++)
             {
                 // Start this pass
-                System.DrawShadowsEffect.CurrentTechnique.Passes[i].Begin();
+                System.DrawShadowsEffect.CurrentTechnique.Passes[i].Apply();
 
                 // Reset the cull mode
-                System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                 // First pass is only alpha ones
                 if (i == 0)
                 {
                     if ((System.Models[ModelNumber].IsAlpha == false) || (SingleSidedAlpha))
-                        System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-                    else System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                        System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+                    else System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
                 }
 
                 // Iterate all the Model subparts
@@ -1093,23 +1055,16 @@ namespace TalviTro
                         if (System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount > 0)
                         {
                             // Set Transform
-                            System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexDeclaration;
-                            System.Device.GraphicsDevice.Vertices[0].SetSource
-                                (System.Models[ModelNumber].Mesh.Meshes[ii].VertexBuffer,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StreamOffset,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexStride);
-                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].IndexBuffer;
+                            System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexBuffer);
+                            System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].IndexBuffer;
                             System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].BaseVertex, 0,
+                                System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].VertexOffset, 0,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].NumVertices,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].StartIndex,
                                 System.Models[ModelNumber].Mesh.Meshes[ii].MeshParts[iii].PrimitiveCount);
                         }
                     }
                 }
-
-                // End pass
-                System.DrawShadowsEffect.CurrentTechnique.Passes[i].End();
             }
         }
 
@@ -1120,9 +1075,9 @@ namespace TalviTro
             ObjectMatrix = Matrix.CreateScale(ScaleX, ScaleY, ScaleZ) * Matrix.CreateTranslation(PositionVector);
 
             // Turn culling off
-            System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+            System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
             // No depth writes, so the sky never hides objects drawn after it.
-            System.Device.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
+            System.Device.GraphicsDevice.DepthStencilState = DepthStencilState.DepthRead;
 
             // For each mesh in our model
             for (int i = 0; i < System.Models[ModelNumber].Mesh.Meshes.Count; i++)
@@ -1132,7 +1087,7 @@ namespace TalviTro
                 //Iterate thorugh our skydome shader effects
                 foreach (Effect cEffect in System.Models[ModelNumber].Mesh.Meshes[i].Effects)
                 {
-                    System.SkyEffect.Parameters["time_0_X"].SetValue((float)gt.TotalRealTime.TotalMinutes);
+                    System.SkyEffect.Parameters["time_0_X"].SetValue((float)gt.TotalGameTime.TotalMinutes);
                     AspectRatio = 0;
                     // AspectRatio stays 0 for split-screen types other than None and LeftRight,
                     // which gives an invalid perspective matrix.
@@ -1153,8 +1108,7 @@ namespace TalviTro
                 }
 
                 // Render our mesh
-                System.SkyEffect.Begin();
-                System.SkyEffect.CurrentTechnique.Passes[0].Begin();
+                System.SkyEffect.CurrentTechnique.Passes[0].Apply();
 
                 for (int ii = 0; ii < System.Models[ModelNumber].Mesh.Meshes[i].MeshParts.Count; ii++)
                 {
@@ -1162,26 +1116,20 @@ namespace TalviTro
                     if (System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].PrimitiveCount > 0)
                     {
                         // Set Transform
-                        System.Device.GraphicsDevice.VertexDeclaration = System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].VertexDeclaration;
-                        System.Device.GraphicsDevice.Vertices[0].SetSource
-                            (System.Models[ModelNumber].Mesh.Meshes[i].VertexBuffer,
-                            System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].StreamOffset,
-                            System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].VertexStride);
-                        System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[i].IndexBuffer;
+                        System.Device.GraphicsDevice.SetVertexBuffer(System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].VertexBuffer);
+                        System.Device.GraphicsDevice.Indices = System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].IndexBuffer;
                         System.Device.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                            System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].BaseVertex, 0,
+                            System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].VertexOffset, 0,
                             System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].NumVertices,
                             System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].StartIndex,
                             System.Models[ModelNumber].Mesh.Meshes[i].MeshParts[ii].PrimitiveCount);
                     }
                 }
-                System.SkyEffect.CurrentTechnique.Passes[0].End();
-                System.SkyEffect.End();
             }
 
             // Re-enable culling
-            System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            System.Device.GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
+            System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+            System.Device.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
         }
 
         #endregion
@@ -1258,8 +1206,8 @@ namespace TalviTro
 
             // Set Primitive 
             if ((System.Models[ModelNumber].IsAlpha == false) || (SingleSidedAlpha))
-                System.Device.GraphicsDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            else System.Device.GraphicsDevice.RenderState.CullMode = CullMode.None;
+                System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
+            else System.Device.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
             // Iterate all the Model subparts
             for (int ii = 0; ii < System.Models[ModelNumber].Mesh.Meshes.Count; ii++)
@@ -1421,7 +1369,6 @@ namespace TalviTro
 
                     // Set the final parameters
                     System.Models[ModelNumber].Mesh.Meshes[ii].Effects[iii].Parameters["worldInverseTransposeMatrix"].SetValue(ObjectITMatrix);
-                    System.Models[ModelNumber].Mesh.Meshes[ii].Effects[iii].CommitChanges();
            
                 }
             }
@@ -1566,7 +1513,7 @@ namespace TalviTro
                             // Each part gets its own clone so the object's parameters do not
                             // conflict. This replaces the effect on the shared model, so it runs
                             // once per object that uses this model.
-                            cPart.Effect = myEffect.Clone(System.Device.GraphicsDevice);
+                            cPart.Effect = myEffect.Clone();
                             cPart.Effect.Parameters["diffuseTexture"].SetValue(myBasicEffect.Texture);
                             cPart.Effect.Parameters["view"].SetValue(System.ViewMatrix1);
                             cPart.Effect.Parameters["projection"].SetValue(System.ProjectionMatrix1);

@@ -7,15 +7,13 @@ namespace TalviTro
     /// The QuadRenderHelper class is used by the vision manager to
     /// render screen-filling quads.
     ///
-    /// The class internally defines a VertexDelcration and a vertex buffer
-    /// for rendering the quad.
+    /// The class internally defines a vertex array for rendering the quad.
     /// </SUMMARY>
     public class LANVANIA3D_QuadRenderer
     {
         /// <summary>
-        /// SetUp must run before Draw, since Draw uses this declaration and the vertex array.
+        /// SetUp must run before Draw, since Draw uses the vertex array.
         /// </summary>
-        private VertexDeclaration vertexDecl;
         private VertexPositionTexture[] verts;
 
         //An index array used to show to the API how to draw a quad using the vertex buffer above
@@ -25,14 +23,10 @@ namespace TalviTro
         { }
 
         /// <SUMMARY>
-        /// This sets up the basic static arrays and vertex buffer components including
-        /// the vertex declaration.
+        /// This sets up the basic static arrays.
         /// </SUMMARY>
         internal void SetUp()
         {
-            // Create the vertex declaration
-            vertexDecl = new VertexDeclaration(GameSystem.Current3DSystem.Device.GraphicsDevice, VertexPositionTexture.VertexElements);
-
             // Create the verts
             verts = new VertexPositionTexture[4] { 
                 new VertexPositionTexture(new Vector3(0, 0, 0), new Vector2(1, 1)), 
@@ -50,9 +44,6 @@ namespace TalviTro
         /// </SUMMARY>
         internal void Draw(Vector2 v1, Vector2 v2)
         {
-            // Set the vertex declaration
-            GameSystem.Current3DSystem.Device.GraphicsDevice.VertexDeclaration = vertexDecl;
-
             // v1 and v2 are opposite corners, and Z stays 0. v1 gets texcoord (0,1) and v2 gets
             // (1,0), so with v1 (-1,-1) and v2 (1,1) the texture's top row lands at y = 1.
             // Mirroring the corners on one axis reverses the winding of both triangles.

@@ -280,9 +280,9 @@ else if(D1!=0.0f) TriISECT(VV1,VV0,VV2,D1,D0,D2,out isect0,out isect1);
 else if(D2!=0.0f) TriISECT(VV2,VV0,VV1,D2,D0,D1,out isect0,out isect1);
 else return coplanar_tri_tri(ref N1,ref V0,ref V1,ref V2,ref U0,ref U1,ref U2);
 
-// Zero means an interval was computed. A nonzero return comes only from the coplanar test and
-// means overlap.
-return 0;
+// -1 means an interval was computed. Otherwise the triangles are coplanar and the result is the
+// coplanar test's: 1 on overlap, 0 apart.
+return -1;
 }
 
 
@@ -352,10 +352,10 @@ private static int coplanar_tri_tri(ref float[] N, ref float[] V0, ref float[] V
     }
     
 
-    Bx=U2[(int)i0]-U2[(int)i0];
-    By=U2[(int)i1]-U2[(int)i1];
-    Cx=V0[(int)i0]-U2[(int)i0];
-    Cy=V0[(int)i1]-U2[(int)i1];
+    Bx=U1[(int)i0]-U2[(int)i0];
+    By=U1[(int)i1]-U2[(int)i1];
+    Cx=V0[(int)i0]-U1[(int)i0];
+    Cy=V0[(int)i1]-U1[(int)i1];
     f=Ay*Bx-Ax*By;
     d=By*Cx-Bx*Cy;
     if((f>0.0f && d>=0.0f && d<=f) || (f<0.0f && d<=0.0f && d>=f))
@@ -412,10 +412,10 @@ private static int coplanar_tri_tri(ref float[] N, ref float[] V0, ref float[] V
       }
     }
 
-    Bx=U2[(int)i0]-U2[(int)i0];
-    By=U2[(int)i1]-U2[(int)i1];
-    Cx=V1[(int)i0]-U2[(int)i0];
-    Cy=V1[(int)i1]-U2[(int)i1];
+    Bx=U1[(int)i0]-U2[(int)i0];
+    By=U1[(int)i1]-U2[(int)i1];
+    Cx=V1[(int)i0]-U1[(int)i0];
+    Cy=V1[(int)i1]-U1[(int)i1];
     f=Ay*Bx-Ax*By;
     d=By*Cx-Bx*Cy;
     if((f>0.0f && d>=0.0f && d<=f) || (f<0.0f && d<=0.0f && d>=f))
@@ -472,10 +472,10 @@ private static int coplanar_tri_tri(ref float[] N, ref float[] V0, ref float[] V
     }
 
 
-    Bx=U2[(int)i0]-U2[(int)i0];
-    By=U2[(int)i1]-U2[(int)i1];
-    Cx=V0[(int)i0]-U2[(int)i0];
-    Cy=V0[(int)i1]-U2[(int)i1];
+    Bx=U1[(int)i0]-U2[(int)i0];
+    By=U1[(int)i1]-U2[(int)i1];
+    Cx=V0[(int)i0]-U1[(int)i0];
+    Cy=V0[(int)i1]-U1[(int)i1];
     f=Ay*Bx-Ax*By;
     d=By*Cx-Bx*Cy;
     if((f>0.0f && d>=0.0f && d<=f) || (f<0.0f && d<=0.0f && d>=f))
@@ -513,7 +513,7 @@ private static int coplanar_tri_tri(ref float[] N, ref float[] V0, ref float[] V
 
 /* finally, test if tri1 is totally contained in tri2 or vice versa */
     if(POINT_IN_TRI(ref V2,ref U0,ref U1,ref U2,i0,i1)==1) return 1;
-    if(POINT_IN_TRI(ref U0,ref V2,ref V0,ref V2,i0,i1)==1) return 1;
+    if(POINT_IN_TRI(ref U0,ref V0,ref V1,ref V2,i0,i1)==1) return 1;
 return 0;
 }
 
@@ -657,14 +657,14 @@ public static int tri_tri_intersect( ref LANVANIA3DTriangle Tri1, ref LANVANIA3D
     returnValue = TriCOMPUTE_INTERVALS(vp0, vp1, vp2, dv0, dv1, dv2, dv0dv1, dv0dv2, out isect1[0], out isect1[1], 
         ref N1, ref V0, ref V1, ref V2, ref U0, ref U1, ref U2);
 
-    // Only the coplanar test returns nonzero here, and that already means overlap.
-    if(returnValue!=0) return 1;
+    // Coplanar triangles are decided by the coplanar test alone.
+    if(returnValue>=0) return returnValue;
 
    /* compute interval for triangle 2 */
     returnValue =TriCOMPUTE_INTERVALS(up0,up1,up2,du0,du1,du2,du0du1,du0du2,out isect2[0],out isect2[1],
         ref N1,ref V0,ref V1,ref V2,ref U0,ref U1,ref U2);
 
-    if (returnValue != 0) return 1;
+    if (returnValue >= 0) return returnValue;
 
     // Each interval can come out reversed, so both are sorted before comparing.
     TriSORT(ref isect1[0],ref isect1[1]);

@@ -101,10 +101,12 @@ namespace TalviTro
             m_Triangles.Add(new BoxedTriangle(ref v1, ref v2, ref v3));
         }
 
-        // Finalizes the builing process
+        // Finalizes the builing process: builds the box tree over the triangles
         public void finalize()
         {
             m_Final = true; // Nothing will be added after this
+            m_Root.m_Boxes.AddRange(m_Triangles);
+            m_Root.divide();
         }
 
         /// <summary>

@@ -297,7 +297,7 @@ namespace TalviTro
         /// </summary>
         public void Draw(SpriteBatch Batch, GraphicsDevice device)
         {
-            Batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
+            Batch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             // Stretches the "White" texture over the full screen, tinted black at alpha 100, to
             // dim everything behind the box.
             Batch.Draw(BobSystem.GameContentManager.Load<Texture2D>("White"), new Rectangle(0, 0, BobSystem.ScreenWidth, BobSystem.ScreenHeight), new Color(0, 0, 0, 100));

@@ -159,7 +159,7 @@ namespace TalviTro
             unusedParticles = particles[0];
             usedParticles = null;
 
-            vertexDeclaration = new VertexDeclaration(device, BillboardVertex.Elements);
+            vertexDeclaration = new VertexDeclaration(BillboardVertex.Elements);
             // Holds six vertices for each particle in the pool.
             BillboardVertices = new BillboardVertex[maxParticles * 6];
         }
@@ -589,47 +589,31 @@ namespace TalviTro
         {
             if (renderParticleCount > 0)
             {
-                device.VertexDeclaration = vertexDeclaration;
-
                 effect.CurrentTechnique = effect.Techniques[0];
 
                 effect.Parameters["View"].SetValue(view);
                 effect.Parameters["Projection"].SetValue(projection);
                 effect.Parameters["Texture"].SetValue(this.texture);
 
-                effect.CommitChanges();
-
-                effect.Begin();
                 for (int p = 0; p < effect.CurrentTechnique.Passes.Count; p++)
                 {
                     // Fixed opaque render state with depth writes. It is set before every pass and
                     // restored afterwards so the next draw starts from the same state.
-                    device.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-                    device.RenderState.AlphaTestEnable = false;
-                    device.RenderState.SourceBlend = Blend.One;
-                    device.RenderState.DestinationBlend = Blend.Zero;
-                    device.RenderState.DepthBufferWriteEnable = true;
-
-                    device.RenderState.AlphaBlendEnable = false;
-                    effect.CurrentTechnique.Passes[p].Begin();
+                    device.RasterizerState = RasterizerState.CullCounterClockwise;
+                    device.BlendState = BlendState.Opaque;
+                    device.DepthStencilState = DepthStencilState.Default;
+                    effect.CurrentTechnique.Passes[p].Apply();
 
                     // The primitive count is vertices divided by 3. With 10 particles, that is 60
                     // vertices and 20 triangles.
                     device.DrawUserPrimitives(PrimitiveType.TriangleList,
                                 BillboardVertices, 0,
-                                renderParticleCount / 3);
-
-                    effect.CurrentTechnique.Passes[p].End();
+                                renderParticleCount / 3, vertexDeclaration);
                 }
-                effect.End();
 
-                device.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-                device.RenderState.AlphaTestEnable = false;
-                device.RenderState.SourceBlend = Blend.One;
-                device.RenderState.DestinationBlend = Blend.Zero;
-                device.RenderState.DepthBufferWriteEnable = true;
-
-                device.RenderState.AlphaBlendEnable = false;
+                device.RasterizerState = RasterizerState.CullCounterClockwise;
+                device.BlendState = BlendState.Opaque;
+                device.DepthStencilState = DepthStencilState.Default;
             }
         }
 
@@ -840,20 +824,20 @@ namespace TalviTro
 
             public static VertexElement[] Elements = new VertexElement[]
             {
-                new VertexElement(0, 0, VertexElementFormat.Vector3,
-                    VertexElementMethod.Default, VertexElementUsage.Position, 0),
-                new VertexElement(0, 12, VertexElementFormat.Vector3,
-                    VertexElementMethod.Default, VertexElementUsage.Normal, 0),
-                new VertexElement(0, 24, VertexElementFormat.Vector2,
-                    VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
-                new VertexElement(0, 32, VertexElementFormat.Single,
-                    VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 1),
-                new VertexElement(0, 36, VertexElementFormat.Single,
-                    VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 2),
-                new VertexElement(0, 40, VertexElementFormat.Vector2,
-                    VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 3),
-                new VertexElement(0, 48, VertexElementFormat.Vector4,
-                    VertexElementMethod.Default, VertexElementUsage.Color, 0)
+                new VertexElement(0, VertexElementFormat.Vector3,
+                    VertexElementUsage.Position, 0),
+                new VertexElement(12, VertexElementFormat.Vector3,
+                    VertexElementUsage.Normal, 0),
+                new VertexElement(24, VertexElementFormat.Vector2,
+                    VertexElementUsage.TextureCoordinate, 0),
+                new VertexElement(32, VertexElementFormat.Single,
+                    VertexElementUsage.TextureCoordinate, 1),
+                new VertexElement(36, VertexElementFormat.Single,
+                    VertexElementUsage.TextureCoordinate, 2),
+                new VertexElement(40, VertexElementFormat.Vector2,
+                    VertexElementUsage.TextureCoordinate, 3),
+                new VertexElement(48, VertexElementFormat.Vector4,
+                    VertexElementUsage.Color, 0)
             };
         }
 

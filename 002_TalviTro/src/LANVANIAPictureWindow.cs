@@ -8,11 +8,6 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.GamerServices;
 
 
-using Xclna.Xna.Animation360;
-using Xclna.Xna.Animation360.Serializer.Character;
-using Xclna.Xna.Animation360.Player;
-
-
 namespace TalviTro
 {
     /// <summary>
@@ -21,7 +16,7 @@ namespace TalviTro
     /// </summary>
     public class LANVANIAPictureWindow : LANVANIAWindow
     {
-        public enum CaptionTypes { None=0,Left,Right,Bottom,Top};
+        public enum CaptionTypes { None=0,Left,Right,Bottom,Top,AfterPicture=Right};
         public enum Center { None=0, UpDown, LeftRight, All};
 
         internal Texture2D PictureBuffer;

@@ -160,11 +160,11 @@ public class LANVANIAScreenFader
             // Rendering Crossfade
             if (CurrentFade == FadingType.CrossFade)
             { // *** MAIN BACKGROUND ***
-                Batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                device.RenderState.DepthBufferWriteEnable = false;
-                // The alpha is cast to a byte, which is why every path clamps FadeValueA into 0 to
-                // 255 before drawing.
-                Batch.Draw(BobSystem.GetBobShape(ImageBNumber).CustomShape, Vector2.Zero, null, new Color(255, 255, 255, (byte)FadeValueB));
+                Batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+                device.DepthStencilState = DepthStencilState.DepthRead;
+                // The alpha must lie in 0 to 255, which is why every path clamps FadeValueA into 0
+                // to 255 before drawing.
+                Batch.Draw(BobSystem.GetBobShape(ImageBNumber).CustomShape, Vector2.Zero, null, new Color(255, 255, 255, (int)FadeValueB));
                 Batch.End();
             }
             // Rendering fade to color
@@ -173,14 +173,14 @@ public class LANVANIAScreenFader
                 // Depth writes are turned off while the overlay is drawn and turned back on
                 // afterwards, so the overlay does not write depth that later drawing would be
                 // tested against.
-                device.RenderState.DepthBufferWriteEnable = false;
-                Batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                device.DepthStencilState = DepthStencilState.DepthRead;
+                Batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 // The overlay alpha is FadeValueA: FadeScreenOut raises it from 0 to 255 to cover
                 // the screen in FadeColor, and FadeScreenIn lowers it from 255 to 0 to reveal the
                 // screen.
                 Batch.Draw(BobSystem.GameContentManager.Load<Texture2D>("White"), new Rectangle(0, 0, BobSystem.ScreenWidth, BobSystem.ScreenHeight),new Color(FadeColor.R,FadeColor.G,FadeColor.B,(byte)FadeValueA));
                 Batch.End();
-                device.RenderState.DepthBufferWriteEnable = true;
+                device.DepthStencilState = DepthStencilState.Default;
             }
         }
         // Returns current fading state

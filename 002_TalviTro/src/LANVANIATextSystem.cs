@@ -452,9 +452,9 @@ namespace TalviTro
 
             // A new target is created on every call and matches the back buffer format, so the
             // image blends like normal text.
-            RenderTarget2D Target = new RenderTarget2D(gDevice, (int)Size.X, (int)Size.Y, 1, gDevice.PresentationParameters.BackBufferFormat,
-                gDevice.PresentationParameters.MultiSampleType, gDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.PreserveContents);
-            gDevice.SetRenderTarget(0, Target);
+            RenderTarget2D Target = new RenderTarget2D(gDevice, (int)Size.X, (int)Size.Y, false, gDevice.PresentationParameters.BackBufferFormat,
+                DepthFormat.None, gDevice.PresentationParameters.MultiSampleCount, RenderTargetUsage.PreserveContents);
+            gDevice.SetRenderTarget(Target);
             // Cleared to fully transparent so only the glyphs show when the texture is drawn.
             gDevice.Clear(ClearOptions.Target, new Color(0, 0, 0, 0), 1.0f, 0);
 
@@ -464,11 +464,11 @@ namespace TalviTro
             Batch.DrawString(FontGlyphs[TextObjects[Which].FontNumber], TextObjects[Which].Text, Vector2.Zero, TextObjects[Which].TextColor);
             Batch.End();
 
-            // The back buffer must be restored to slot 0 before GetTexture, or the target would
-            // still be bound and the next draws would go into it.
-            gDevice.SetRenderTarget(0, null);
+            // The back buffer must be restored before the target is used as a texture, or the
+            // target would still be bound and the next draws would go into it.
+            gDevice.SetRenderTarget(null);
 
-            TextObjects[Which].Buffer = Target.GetTexture();
+            TextObjects[Which].Buffer = Target;
         }
         #endregion
     }

@@ -229,13 +229,11 @@ namespace TalviTro
 
         private GraphicsDevice graphicsDevice;
         private VertexBuffer screenVB;
-        private VertexDeclaration screenVertexDecl;
         private Effect screenMapFx;
 
         public VScreenMap(GraphicsDeviceManager graphics, Effect screenFx, int x, int y, int width, int height)
         {
             graphicsDevice = graphics.GraphicsDevice;
-            screenVertexDecl = new VertexDeclaration(graphics.GraphicsDevice, VertexPositionColorTexture.VertexElements);
 
             // calculate projection and viewport matrix
             Viewport viewport = graphics.GraphicsDevice.Viewport;
@@ -256,19 +254,19 @@ namespace TalviTro
                     Vector3.Transform(new Vector3(x + width, y, 0), projection),
                     Color.White, new Vector2(1, 1)),
 
-                // top right
-                new VertexPositionColorTexture(
-                    Vector3.Transform(new Vector3(x + width, y + height, 0), projection),
-                    Color.White, new Vector2(1, 0)),
-
                 // top left
                 new VertexPositionColorTexture(
                     Vector3.Transform(new Vector3(x, y + height, 0), projection),
                     Color.White, new Vector2(0, 0)),
+
+                // top right
+                new VertexPositionColorTexture(
+                    Vector3.Transform(new Vector3(x + width, y + height, 0), projection),
+                    Color.White, new Vector2(1, 0)),
             };
 
             // put attributes into vertex buffer
-            screenVB = new VertexBuffer(graphicsDevice, VertexPositionColorTexture.SizeInBytes * vertices.Length, BufferUsage.None);
+            screenVB = new VertexBuffer(graphicsDevice, typeof(VertexPositionColorTexture), vertices.Length, BufferUsage.None);
             screenVB.SetData(vertices);
 
             screenMapFx = screenFx;
@@ -279,21 +277,18 @@ namespace TalviTro
         public void Render(Texture2D texture, ScreenMapRenderMode renderMode, float alpha, float divFactor)
         {
             // machine state
-            graphicsDevice.RenderState.CullMode = CullMode.None;
-            graphicsDevice.RenderState.DepthBufferEnable = false;
+            graphicsDevice.RasterizerState = RasterizerState.CullNone;
+            graphicsDevice.DepthStencilState = DepthStencilState.None;
 
             // vertex setup
-            graphicsDevice.VertexDeclaration = screenVertexDecl;
-            graphicsDevice.Vertices[0].SetSource(screenVB, 0, VertexPositionColorTexture.SizeInBytes);
+            graphicsDevice.SetVertexBuffer(screenVB);
 
             // Blending is enabled only for partial alpha and switched off again after the draw.
             // Other state set here is left as it is.
             if (alpha < 1.0f)
             {
                 // turn on alpha blending
-                graphicsDevice.RenderState.AlphaBlendEnable = true;
-                graphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-                graphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                graphicsDevice.BlendState = BlendState.NonPremultiplied;
             }
 
             // effect parameters
@@ -304,21 +299,18 @@ namespace TalviTro
             screenMapFx.Parameters["Alpha"].SetValue(alpha);
 
             // draw calls
-            screenMapFx.Begin();
             foreach (EffectPass pass in screenMapFx.CurrentTechnique.Passes)
             {
-                pass.Begin();
-                // Four vertices in fan order (bottom left, bottom right, top right, top left) make
-                // two triangles.
-                graphicsDevice.DrawPrimitives(PrimitiveType.TriangleFan, 0, 2);
-                pass.End();
+                pass.Apply();
+                // Four vertices in strip order (bottom left, bottom right, top left, top right)
+                // make two triangles.
+                graphicsDevice.DrawPrimitives(PrimitiveType.TriangleStrip, 0, 2);
             }
-            screenMapFx.End();
 
             if (alpha < 1.0f)
             {
                 // reset machine state
-                graphicsDevice.RenderState.AlphaBlendEnable = false;
+                graphicsDevice.BlendState = BlendState.Opaque;
             }
         }
     }
@@ -816,6 +808,11 @@ namespace TalviTro
             UpDown,
             LeftRight,
             All,
+            Horizontal = LeftRight,
+            CenterX = LeftRight,
+            Left_Right = LeftRight,
+            X_CENTER = LeftRight,
+            CenterHorizontal = LeftRight,
         };
 
         public String Text = "";

@@ -24,6 +24,7 @@ namespace TalviTro
         ClubLANVANIALogoShowing,
         ClubLANVANIALogoFadeOutStart,
         ClubLANVANIALogoFadeOut,
+        Finished,
     }
 
     /// <summary>
