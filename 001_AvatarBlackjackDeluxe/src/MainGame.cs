@@ -1026,8 +1026,8 @@ namespace Avatar_Blackjack_Deluxe
         //this code results in X360 antialisasing the best we could possibly find
         private void PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
         {
-            // Sample counts are tried from 16, the highest multisample type, down to 0. Walking down
-            // takes the highest count the adapter supports and then stops.
+            // Sample counts are tried from 4, the most the console's adapter offers, down to 0. Walking
+            // down takes the highest count the adapter supports and then stops.
             GraphicsAdapter adapter = e.GraphicsDeviceInformation.Adapter;
             SurfaceFormat selectedFormat;
             DepthFormat selectedDepthFormat;
@@ -1035,7 +1035,7 @@ namespace Avatar_Blackjack_Deluxe
 
             //loops through multisample type values in decending order, since the last one that passes will 
             //give the highest possible multisample quality, then terminating the loop
-            for (int index = 16; index >= 0; index--)
+            for (int index = 4; index >= 0; index--)
             {
                 // If no count passes the check, the presentation parameters keep whatever settings
                 // the device was already going to use.
