@@ -14,12 +14,18 @@ namespace Tests
     /// The real game, made once for the tests of a collection (MonoGame and SDL are process-wide) and stepped
     /// update by update with MonoGame's Tick. Buttons are pressed through the controller stand-in's pad state.
     /// </summary>
-    public sealed class GameFixture : IDisposable
+    public class GameFixture : IDisposable
     {
         public readonly MainGame Game;
 
-        public GameFixture()
+        public GameFixture() : this(true)
         {
+        }
+
+        /// <summary>A game in trial (as every start is) or, behind the test's own SimulateTrialMode call, the full version.</summary>
+        protected GameFixture(bool trial)
+        {
+            Guide.SimulateTrialMode = trial;
             Game = new MainGame();
             Game.RunOneFrame();
             Assert.True(Until(() => CurrentScreen is GamePlay && TitleMenu.IsOpen, 30), "the title menu never opened");
@@ -62,6 +68,17 @@ namespace Tests
             return condition();
         }
 
+        /// <summary>Back to the title menu through the game's own StartTitleScreen, with no button held.</summary>
+        public void ToTitle()
+        {
+            foreach (PlayerIndex pad in new[] { PlayerIndex.One, PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four })
+                VirtualGamePads.Release(pad, (Buttons)~0);
+            if (!GamePlay.IsOnTitleScreen || !TitleMenu.IsOpen)
+                ((GamePlay)CurrentScreen).StartTitleScreen(false);
+            Assert.True(Until(() => TitleMenu.IsOpen, 5), "the title menu never opened");
+            Frames(2);
+        }
+
         /// <summary>Presses and releases a button (the game acts on the release).</summary>
         public void Press(Buttons button, PlayerIndex pad = PlayerIndex.One)
         {
@@ -73,12 +90,25 @@ namespace Tests
 
         public void Dispose()
         {
-            Game.Dispose();
+            // MonoGame can't start its sound again once a game is disposed: the process ends the game.
+        }
+    }
+
+    /// <summary>The full version, set by the test's own SimulateTrialMode call before the game starts.</summary>
+    public class FullGameFixture : GameFixture
+    {
+        public FullGameFixture() : base(false)
+        {
         }
     }
 
     [CollectionDefinition("Game")]
     public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+
+    [CollectionDefinition("FullGame")]
+    public class FullGameCollection : ICollectionFixture<FullGameFixture>
     {
     }
 }

@@ -19,5 +19,17 @@ namespace Tests
             Assert.True(GamePlay.IsOnTitleScreen);
             Assert.True(GameFixture.TitleMenu.IsOpen);
         }
+    
+    }
+
+    [Collection("FullGame")]
+    public class FullStartTests
+    {
+        [Fact]
+        public void FullVersionStartsWithoutTrial()
+        {
+            Assert.False(Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode);
+            Assert.True(GameFixture.TitleMenu.IsOpen);
+        }
     }
 }
