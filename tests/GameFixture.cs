@@ -26,6 +26,8 @@ namespace Tests
         protected GameFixture(bool trial)
         {
             Guide.SimulateTrialMode = trial;
+            // The picture-in-picture flag is static: a game left at the table would hand it to the next one.
+            TalviTro.GameSystem.PIPActive = false;
             Game = new MainGame();
             Game.RunOneFrame();
             Assert.True(Until(() => CurrentScreen is GamePlay && TitleMenu.IsOpen, 30), "the title menu never opened");

@@ -402,13 +402,12 @@ namespace Avatar_Blackjack_Deluxe
                 GamePlay.PlayersInfo[PlayerNumber].PreviousBet = Options[Selection];
 
                 // Money never reaches zero here: when the bet equals or exceeds Money, Money is
-                // set to 10. A sit-out bet of -1 casts to the largest ulong, so it also lands in
-                // this else branch.
+                // set to 10. A sit-out bet of -1 takes nothing.
                 if (GamePlay.PlayersInfo[PlayerNumber].Money > (ulong) GamePlay.PlayersInfo[PlayerNumber].Bet)
                 {
                     GamePlay.PlayersInfo[PlayerNumber].Money -= (ulong) GamePlay.PlayersInfo[PlayerNumber].Bet;
                 }
-                else
+                else if (GamePlay.PlayersInfo[PlayerNumber].Bet > 0)
                 {
                     GamePlay.PlayersInfo[PlayerNumber].Money = 10;
                 }

@@ -345,6 +345,9 @@ namespace Avatar_Blackjack_Deluxe
         {
             IsOpen = false;
             MainWindow.SetVisible(false);
+            // The chosen room and table replace whatever cell the marker was previewing.
+            GamePlay.MakeRoom(GamePlay.GR_RoomType);
+            GamePlay.SetTableTexture(GamePlay.GR_TableType);
             GameSystem.PIPTopMost = false;
             GamePlay.ClosePIPWindow();
             // Reopen a picture-in-picture window only if one was showing when Open ran.

@@ -375,7 +375,7 @@ namespace Avatar_Blackjack_Deluxe
                         // games keep it local.
                         if (MainGame.networkSession != null)
                         {
-                            SendMessageToAllPlayers(NetworkPacketTypes.FavoriteIconChanged, i, Which);
+                            SendMessageToAllPlayers(NetworkPacketTypes.FavoriteIconChanged, PlayerNumber, Which);
                         }
                     }
                 }

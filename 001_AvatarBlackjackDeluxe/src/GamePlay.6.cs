@@ -89,9 +89,10 @@ namespace Avatar_Blackjack_Deluxe
             // disable all avatars incase we are in a multiplayer game
             for (int i = 0; i < 7; i++)
             {
-                // There are always seven seats, indices 0 to 6. Every avatar is hidden first so
-                // that only seats filled below become visible again.
+                // There are always seven seats, indices 0 to 6. Every avatar is hidden and every
+                // seat emptied first so that only seats filled below (GR_MaxPlayers of them) play.
                 AvatarPlayers[i].Enable(false);
+                PlayersInfo[i].IsPlaying = false;
             }
             // setup other players (if any)
 

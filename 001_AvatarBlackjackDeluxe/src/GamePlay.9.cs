@@ -124,15 +124,17 @@ namespace Avatar_Blackjack_Deluxe
             // splitting is played by its total.
             int Total = GetPlayerMainCardTotal(Which);
             int numberofcards = PlayersInfo[Which].NumberOfMainCards;
+            bool Soft = PlayersInfo[Which].Soft;
 
             // if player is playing split cards, compute the devision splits
             if (PlayersInfo[Which].NumberOfSplitCards > 0 && PlayersInfo[Which].PlayingSplit)
             {
                 Total = GetPlayerSplitCardTotal(Which);
                 numberofcards = PlayersInfo[Which].NumberOfSplitCards;
+                Soft = PlayersInfo[Which].SplitSoft;
             }
 
-            if (!PlayersInfo[Which].Soft)
+            if (!Soft)
             {
                 // Hard totals of 8 or less always hit, because no further card can bust them.
                 if (Total <= 8)

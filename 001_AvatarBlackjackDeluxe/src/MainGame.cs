@@ -505,9 +505,11 @@ namespace Avatar_Blackjack_Deluxe
             time = gameTime.TotalGameTime;
             elapsed = (float)elapsedTime.TotalSeconds;
 
-            TheGameSystem.Update(gameTime);
-
+            // The gamer services component sets the controllers first, so the input read below and any
+            // ResetControllers later in this update see the same pad state.
             base.Update(gameTime);
+
+            TheGameSystem.Update(gameTime);
 
             //--------------------------------------
             // STORAGE SELECTION

@@ -363,11 +363,11 @@ namespace Avatar_Blackjack_Deluxe
             Options[NumberOfSelections] = MoveOption.Stand;
             NumberOfSelections = 2;
 
-            // Double down needs chips to match the bet again and exactly two cards. The second
-            // test on the card count adds nothing to the first.
+            // Double down needs chips to match the bet again and exactly two cards in the hand
+            // being played.
+            int HandCards = GamePlay.PlayersInfo[PlayerNumber].PlayingSplit ? GamePlay.PlayersInfo[PlayerNumber].NumberOfSplitCards : GamePlay.PlayersInfo[PlayerNumber].NumberOfMainCards;
             if (GamePlay.PlayersInfo[PlayerNumber].Money >= (ulong)GamePlay.PlayersInfo[PlayerNumber].Bet &&
-                GamePlay.PlayersInfo[PlayerNumber].NumberOfMainCards == 2 &&
-                GamePlay.PlayersInfo[PlayerNumber].NumberOfMainCards <= 2)
+                HandCards == 2)
             {
                 OptionPics[2].ShowSecondImage = false;
                 OptionPics[2].SetVisible(true);
@@ -704,18 +704,19 @@ namespace Avatar_Blackjack_Deluxe
             int Total = GamePlay.GetPlayerMainCardTotal(PlayerNumber);
 
             int NumCards = GamePlay.PlayersInfo[PlayerNumber].NumberOfMainCards;
+            bool Soft = GamePlay.PlayersInfo[PlayerNumber].Soft;
 
-            // The split hand's total and card count are used only while that hand is being played.
+            // The split hand's total, card count and soft flag are used only while that hand is
+            // being played.
             if (GamePlay.PlayersInfo[PlayerNumber].NumberOfSplitCards > 0 &&
                 GamePlay.PlayersInfo[PlayerNumber].PlayingSplit == true)
             {
                 Total = GamePlay.GetPlayerSplitCardTotal(PlayerNumber);
                 NumCards = GamePlay.PlayersInfo[PlayerNumber].NumberOfSplitCards;
+                Soft = GamePlay.PlayersInfo[PlayerNumber].SplitSoft;
             }
 
-            // The Soft flag tested here is the main hand's flag, even when the split hand total is
-            // in use.
-            if (GamePlay.PlayersInfo[PlayerNumber].Soft == false)
+            if (Soft == false)
             {
                 // Hard 12 is not listed in the switch below, so it falls through to the Stand at
                 // the end of the method.
