@@ -28,7 +28,6 @@ namespace Tests
             GamePlay.GR_TableType = 0;
         }
 
-        static GamePlay Play => (GamePlay)GameFixture.CurrentScreen;
         static PlayerSaveData SaveData => MainGame.ControllerData[0].SaveData;
         static CustomizeRoom Customize => GamePlay.CustomizeWindow;
 
@@ -105,7 +104,7 @@ namespace Tests
             game.Press(Buttons.DPadDown);
             game.Press(Buttons.A);                              // no robots: the dealer and the player share the cards
             game.Press(Buttons.Start);
-            Assert.True(game.Until(() => GameFixture.Field<BettingWindow[]>(Play, "BettingWindows")[0].IsOpen, 10), "the round never opened betting");
+            Assert.True(game.Until(() => GameFixture.Field<BettingWindow[]>(GameFixture.Play, "BettingWindows")[0].IsOpen, 10), "the round never opened betting");
 
             // The shoe's next cards: the player's ace, the dealer's 9, the player's King of Diamonds (In the Green), the dealer's 8.
             int next = GamePlay.TheCardDeck.CurrentCard;

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Avatar_Blackjack_Deluxe;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -10,6 +12,20 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// Console settings for the whole test process, set before the first game attaches its controllers: two
+    /// controllers, and a temporary folder as the storage device.
+    /// </summary>
+    static class ConsoleSettings
+    {
+        [ModuleInitializer]
+        internal static void Set()
+        {
+            Environment.SetEnvironmentVariable("XNA_STUB_PADS", "2");
+            Environment.SetEnvironmentVariable("XNA_STUB_STORAGE", Directory.CreateTempSubdirectory("storage-").FullName);
+        }
+    }
+
     /// <summary>
     /// The real game, made once for the tests of a collection (MonoGame and SDL are process-wide) and stepped
     /// update by update with MonoGame's Tick. Buttons are pressed through the controller stand-in's pad state.
@@ -47,6 +63,17 @@ namespace Tests
             get { return Field<Screen>(typeof(MainGame), "currentScreen"); }
         }
 
+        public static GamePlay Play
+        {
+            get { return (GamePlay)CurrentScreen; }
+        }
+
+        /// <summary>The text a message box of the game's shows.</summary>
+        public static string Shown(Avatar_Blackjack_Deluxe.MessageBox box)
+        {
+            return Field<TalviTro.LANVANIAWindow_TextBox>(box, "MessageWindow").Text;
+        }
+
         public static TitleMainMenu TitleMenu
         {
             get { return Field<TitleMainMenu>(CurrentScreen, "TitleStartMenu"); }
@@ -70,14 +97,16 @@ namespace Tests
             return condition();
         }
 
-        /// <summary>Back to the title menu through the game's own StartTitleScreen, with no button held.</summary>
+        /// <summary>Back to the title menu, highlight on Play, through the game's own StartTitleScreen and Open, with no button held.</summary>
         public void ToTitle()
         {
             foreach (PlayerIndex pad in new[] { PlayerIndex.One, PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four })
                 VirtualGamePads.Release(pad, (Buttons)~0);
             if (!GamePlay.IsOnTitleScreen || !TitleMenu.IsOpen)
-                ((GamePlay)CurrentScreen).StartTitleScreen(false);
+                Play.StartTitleScreen(false);
             Assert.True(Until(() => TitleMenu.IsOpen, 5), "the title menu never opened");
+            // The menu's own Open puts the highlight back on Play, where every path starts.
+            TitleMenu.Open();
             Frames(2);
         }
 

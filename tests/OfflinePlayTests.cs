@@ -20,18 +20,15 @@ namespace Tests
         {
             this.game = game;
             game.ToTitle();
-            // The menu's own Open puts the highlight back on Play, where every path below starts.
-            GameFixture.TitleMenu.Open();
             // The table a new user gets: seven seats with robots (another test may have customised it).
             GamePlay.GR_MaxPlayers = 7;
             GamePlay.GR_Robots = 1;
         }
 
-        static GamePlay Play => (GamePlay)GameFixture.CurrentScreen;
-        static TableState State => GameFixture.Field<TableState>(Play, "CurrentTableState");
+        static TableState State => GameFixture.Field<TableState>(GameFixture.Play, "CurrentTableState");
         static GamePlay.PlayerInfo Seat(int seat) => GamePlay.PlayersInfo[seat];
-        static BettingWindow Betting(int window) => GameFixture.Field<BettingWindow[]>(Play, "BettingWindows")[window];
-        static SelectMoveWindow Move => GameFixture.Field<SelectMoveWindow>(Play, "SelectMove");
+        static BettingWindow Betting(int window) => GameFixture.Field<BettingWindow[]>(GameFixture.Play, "BettingWindows")[window];
+        static SelectMoveWindow Move => GameFixture.Field<SelectMoveWindow>(GameFixture.Play, "SelectMove");
         static bool MoveOpenFor(int seat) => Move.IsOpen && !Move.FadingOut && GameFixture.Field<int>(Move, "PlayerNumber") == seat;
 
         /// <summary>Title → Play Game → Play Offline → A on each pad → Start → Start (Customize accepted as it is).</summary>
@@ -94,7 +91,7 @@ namespace Tests
             Assert.Equal(20, Seat(0).Bet);
             Assert.Equal(chips1 - 20, Seat(0).Money);
             Assert.Equal(2, Seat(1).NumberOfMainCards);
-            Assert.Equal(TableState.Player2EndTurn, GameFixture.Field<TableState>(Play, "ComputerPauseNextState"));
+            Assert.Equal(TableState.Player2EndTurn, GameFixture.Field<TableState>(GameFixture.Play, "ComputerPauseNextState"));
         }
 
         [Fact]
@@ -124,7 +121,7 @@ namespace Tests
             for (int i = 0; i < 6; i++)
                 game.Press(Buttons.DPadDown);
             game.Press(Buttons.A);
-            ReturnToGameWindow rejoin = GameFixture.Field<ReturnToGameWindow[]>(Play, "ReturnToGameWindows")[0];
+            ReturnToGameWindow rejoin = GameFixture.Field<ReturnToGameWindow[]>(GameFixture.Play, "ReturnToGameWindows")[0];
             Assert.True(game.Until(() => rejoin.IsOpen, 5), "the seat never sat out");
             Assert.True(Seat(0).IsStanding);
             Assert.Equal(chips, Seat(0).Money);

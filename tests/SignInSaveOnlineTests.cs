@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Avatar_Blackjack_Deluxe;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -12,20 +11,6 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>
-    /// Console settings for the whole test process, set before the first game attaches its controllers: two
-    /// controllers, and a temporary folder as the storage device.
-    /// </summary>
-    static class ConsoleSettings
-    {
-        [ModuleInitializer]
-        internal static void Set()
-        {
-            Environment.SetEnvironmentVariable("XNA_STUB_PADS", "2");
-            Environment.SetEnvironmentVariable("XNA_STUB_STORAGE", Directory.CreateTempSubdirectory("storage-").FullName);
-        }
-    }
-
     [Collection("FullGame")]
     public class SignInSaveOnlineTests
     {
@@ -46,16 +31,10 @@ namespace Tests
             }
         }
 
-        static GamePlay Play { get { return (GamePlay)GameFixture.CurrentScreen; } }
         static GameTypeSelect TypeMenu { get { return GameFixture.Field<GameTypeSelect>(GameFixture.TitleMenu, "GameTypeSelectMenu"); } }
         static MultiplayerSelectMenu OnlineMenu { get { return GameFixture.Field<MultiplayerSelectMenu>(TypeMenu, "MultiplayerMenu"); } }
         static Avatar_Blackjack_Deluxe.MessageBox OnlineMessage { get { return GameFixture.Field<Avatar_Blackjack_Deluxe.MessageBox>(OnlineMenu, "MessageWindow"); } }
-        static BettingWindow[] Bets { get { return GameFixture.Field<BettingWindow[]>(Play, "BettingWindows"); } }
-
-        static string Shown(Avatar_Blackjack_Deluxe.MessageBox box)
-        {
-            return GameFixture.Field<LANVANIAWindow_TextBox>(box, "MessageWindow").Text;
-        }
+        static BettingWindow[] Bets { get { return GameFixture.Field<BettingWindow[]>(GameFixture.Play, "BettingWindows"); } }
 
         static string Localized(string name)
         {
@@ -132,7 +111,7 @@ namespace Tests
             ulong money = GamePlay.PlayersInfo[0].Money;
             Assert.True(money < 500);
             // The game's own award hook, as a blackjack at this seat calls it: award 5 and its unlock.
-            typeof(GamePlay).GetMethod("UpdateAward", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Play, new object[] { 0, 5, 1 });
+            typeof(GamePlay).GetMethod("UpdateAward", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameFixture.Play, new object[] { 0, 5, 1 });
 
             // Pause → Exit to Title → Yes.
             game.Press(Buttons.Start);
@@ -180,12 +159,12 @@ namespace Tests
             Assert.True(game.Until(() => Bets[0].IsOpen, 10), "no bet was asked for");
             game.Press(Buttons.A);
             // A takes the suggested move whenever the host's turn comes, until the round is paid and over.
-            object move = GameFixture.Field<object>(Play, "SelectMove");
+            object move = GameFixture.Field<object>(GameFixture.Play, "SelectMove");
             Assert.True(game.Until(() =>
             {
                 if (GameFixture.Field<bool>(move, "IsOpen"))
                     game.Press(Buttons.A);
-                return GameFixture.Field<TableState>(Play, "CurrentTableState") == TableState.CheckShuffle;
+                return GameFixture.Field<TableState>(GameFixture.Play, "CurrentTableState") == TableState.CheckShuffle;
             }, 60), "the round never ended");
             Assert.Same(session, MainGame.networkSession);
             Assert.False(session.LocalGamers[0].IsDataAvailable);
@@ -204,7 +183,7 @@ namespace Tests
         {
             ToOnlineMenu(PlayerIndex.One);
             game.Press(Buttons.A);
-            Assert.True(game.Until(() => Shown(OnlineMessage) == Localized("NetworkError_NoMatchesFound"), 2), "Quick Match found a session");
+            Assert.True(game.Until(() => GameFixture.Shown(OnlineMessage) == Localized("NetworkError_NoMatchesFound"), 2), "Quick Match found a session");
             game.Press(Buttons.B);
             Assert.False(OnlineMessage.IsOpen);
 
@@ -227,7 +206,7 @@ namespace Tests
             MoveTo(OnlineMenu, "SelectedItem", 1, PlayerIndex.Two);
             game.Press(Buttons.A, PlayerIndex.Two);
             Assert.True(OnlineMessage.IsOpen);
-            Assert.Equal(Localized("Message_NeedSignIn"), Shown(OnlineMessage));
+            Assert.Equal(Localized("Message_NeedSignIn"), GameFixture.Shown(OnlineMessage));
 
             game.Press(Buttons.A, PlayerIndex.Two);
             Assert.Equal("Player 2", Gamer.SignedInGamers[PlayerIndex.Two]?.Gamertag);

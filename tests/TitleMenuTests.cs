@@ -22,8 +22,6 @@ namespace Tests
         {
             this.game = game;
             game.ToTitle();
-            // The menu's own Open puts the highlight back on Play, where every path below starts.
-            GameFixture.TitleMenu.Open();
         }
 
         // Presses the D-pad buttons in turn, then A on the item reached.
@@ -53,11 +51,6 @@ namespace Tests
             {
                 gamers.AddRange(saved);
             }
-        }
-
-        static string Message(GameMessageBox box)
-        {
-            return GameFixture.Field<LANVANIAWindow_TextBox>(box, "MessageWindow").Text;
         }
 
         [Fact]
@@ -101,7 +94,7 @@ namespace Tests
                 Choose(Buttons.DPadDown);
                 GameMessageBox box = GameFixture.Field<GameMessageBox>(GamePlay.TellAFriend, "MessageWindow");
                 Assert.True(box.IsOpen);
-                Assert.Equal("You must be signed into a GamerTag to use this feature.", Message(box));
+                Assert.Equal("You must be signed into a GamerTag to use this feature.", GameFixture.Shown(box));
 
                 game.Press(Buttons.B);
                 Assert.False(GamePlay.TellAFriend.IsOpen);
@@ -114,7 +107,7 @@ namespace Tests
             Choose(Buttons.DPadDown, Buttons.DPadRight);
             GameMessageBox box = GameFixture.TitleMenu.AdwardsMessageWindow;
             Assert.True(box.IsOpen);
-            Assert.Equal("Awards are only available in the full version of the game.", Message(box));
+            Assert.Equal("Awards are only available in the full version of the game.", GameFixture.Shown(box));
             Assert.False(GamePlay.AwardsWindow.IsOpen);
 
             game.Press(Buttons.B);
@@ -132,7 +125,7 @@ namespace Tests
                 game.Press(Buttons.X);
                 GameMessageBox box = GameFixture.Field<GameMessageBox>(GamePlay.BuyMeScreen, "MessageBoxWindow");
                 Assert.True(box.IsOpen);
-                Assert.Equal("You need to be signed into Xbox LIVE to Unlock games.", Message(box));
+                Assert.Equal("You need to be signed into Xbox LIVE to Unlock games.", GameFixture.Shown(box));
                 Assert.True(Guide.IsTrialMode);
 
                 game.Press(Buttons.B);
