@@ -21,11 +21,6 @@ namespace Tests
         {
             this.game = game;
             game.ToTitle();
-            // The look a new user gets (another test may have customised it).
-            GamePlay.GR_MaxPlayers = 7;
-            GamePlay.GR_Robots = 1;
-            GamePlay.GR_RoomType = 0;
-            GamePlay.GR_TableType = 0;
         }
 
         static PlayerSaveData SaveData => MainGame.ControllerData[0].SaveData;

@@ -97,7 +97,7 @@ namespace Tests
             return condition();
         }
 
-        /// <summary>Back to the title menu, highlight on Play, through the game's own StartTitleScreen and Open, with no button held.</summary>
+        /// <summary>Back to the title menu, highlight on Play and a new user's table settings, through the game's own StartTitleScreen and Open, with no button held.</summary>
         public void ToTitle()
         {
             foreach (PlayerIndex pad in new[] { PlayerIndex.One, PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four })
@@ -107,6 +107,11 @@ namespace Tests
             Assert.True(Until(() => TitleMenu.IsOpen, 5), "the title menu never opened");
             // The menu's own Open puts the highlight back on Play, where every path starts.
             TitleMenu.Open();
+            // The table a new user gets: seven seats with robots, the first room and felt (a test may have customised it).
+            GamePlay.GR_MaxPlayers = 7;
+            GamePlay.GR_Robots = 1;
+            GamePlay.GR_RoomType = 0;
+            GamePlay.GR_TableType = 0;
             Frames(2);
         }
 

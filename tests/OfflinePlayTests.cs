@@ -20,9 +20,6 @@ namespace Tests
         {
             this.game = game;
             game.ToTitle();
-            // The table a new user gets: seven seats with robots (another test may have customised it).
-            GamePlay.GR_MaxPlayers = 7;
-            GamePlay.GR_Robots = 1;
         }
 
         static TableState State => GameFixture.Field<TableState>(GameFixture.Play, "CurrentTableState");

@@ -175,7 +175,6 @@ namespace Tests
             Assert.True(game.Until(() => GamePlay.IsOnTitleScreen, 5));
             Assert.True(session.IsDisposed);
             Assert.Null(MainGame.networkSession);
-            GamePlay.GR_Robots = 1;
         }
 
         [Fact]
