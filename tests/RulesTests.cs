@@ -342,7 +342,7 @@ namespace Tests
     public abstract class SaveRules : IDisposable
     {
         readonly string root = Environment.GetEnvironmentVariable("XNA_STUB_STORAGE");
-        readonly string folder = Path.Combine(Path.GetTempPath(), "RulesTests-" + Guid.NewGuid());
+        readonly string folder = Directory.CreateTempSubdirectory("RulesTests-").FullName;
         protected readonly ControllerInfo Player = new ControllerInfo();
 
         protected SaveRules(GameFixture game)
@@ -359,9 +359,9 @@ namespace Tests
             Player.Save();
         }
 
-        protected string SavedFile(string name)
+        protected string[] SavedFiles(string name)
         {
-            return Path.Combine(Player.Storage.OpenContainer("Avatar Blackjack Deluxe").Path, name);
+            return Directory.GetFiles(folder, name, SearchOption.AllDirectories);
         }
 
         public void Dispose()
@@ -390,7 +390,7 @@ namespace Tests
             Assert.True(loaded.SaveData.IsContentUnlocked((int)MainGame.AwardData[3].Unlocks));
             Assert.Equal(7, loaded.SaveData.GetAwardProgress(6));
 
-            File.Delete(SavedFile("SavedData"));
+            File.Delete(Assert.Single(SavedFiles("SavedData")));
             loaded.Load();
             Assert.Equal(1234UL, loaded.SaveData.Money);
         }
@@ -406,8 +406,7 @@ namespace Tests
         [Fact]
         public void TheTrialWritesNothing()
         {
-            Assert.False(File.Exists(SavedFile("SavedData")));
-            Assert.False(File.Exists(SavedFile("SavedData_backup")));
+            Assert.Empty(SavedFiles("SavedData*"));
         }
     }
 }
