@@ -378,6 +378,10 @@ namespace Avatar_Blackjack_Deluxe
                                 ComputerPauseNextState = (TableState)(42 + 12 * Which);
                                 ComputerPauseTimer = 2f;
                                 AvatarPlayers[Which].PlayCustomAvatarAnimation(2);
+                                if (MainGame.networkSession != null)
+                                {
+                                    SendMessageToAllPlayers(NetworkPacketTypes.Send_SplitStand, Which, 0);
+                                }
                                 break;
                             }
                         case MoveOption.DoubleDown:
@@ -399,6 +403,10 @@ namespace Avatar_Blackjack_Deluxe
                                 DealTimer = 1f;
                                 PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, Which);
                                 CurrentTableState = (TableState)(39 + 12 * Which);
+                                if (MainGame.networkSession != null)
+                                {
+                                    SendMessageToAllPlayers(NetworkPacketTypes.Send_SplitDoubleDown, Which, 0);
+                                }
                                 break;
                             }
                         case MoveOption.Hit:
@@ -410,6 +418,10 @@ namespace Avatar_Blackjack_Deluxe
                                 DealTimer = 1f;
                                 CurrentTableState = (TableState)(41 + 12 * Which);
                                 AvatarPlayers[Which].PlayCustomAvatarAnimation(1);
+                                if (MainGame.networkSession != null)
+                                {
+                                    SendMessageToAllPlayers(NetworkPacketTypes.Send_SplitHit, Which, 0);
+                                }
                                 break;
                             }
                     }
