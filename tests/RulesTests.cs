@@ -225,6 +225,7 @@ namespace Tests
             DealerHas(dealer);
             Call("ProcessPlayerPayout", Seat);
             Assert.Equal((ulong)money, Player.Money);
+            Assert.Equal(0, Player.Bet);
         }
 
         [Fact]

@@ -121,6 +121,12 @@ namespace Avatar_Blackjack_Deluxe
                     // Player looses
 
                     ComputerPlayLoseAnimation(WhichPlayer);
+
+                    PlayersInfo[WhichPlayer].Bet = 0;
+
+                    UpdateTableChips();
+
+                    StepTimer = 3f;
                 }
                 return;
             }
