@@ -32,7 +32,7 @@ namespace Avatar_Blackjack_Deluxe
             else
             {
                 // Set card filename by suit
-                if (Which >= Player1ChipsModelStart && Which <= 199)
+                if (Which >= 100 && Which <= 199)
                 {
                     typeString = "Clubs";
                 } else {
@@ -133,7 +133,7 @@ namespace Avatar_Blackjack_Deluxe
             if (Which == 0) return 0;
 
             // Clubs
-            if (Which >= Player1ChipsModelStart && Which <= 199)
+            if (Which >= 100 && Which <= 199)
                 return 12 + (Which - 101);
 
             // Diamonds
