@@ -63,7 +63,7 @@ namespace Avatar_Blackjack_Deluxe
                                         PlayersInfo[DataNetwork1_Int].IsLocalPlayer = false;
                                         PlayersInfo[DataNetwork1_Int].IsPlaying = true;
                                         PlayersInfo[DataNetwork1_Int].IsStanding = false;
-                                        PlayersInfo[DataNetwork1_Int].IsWaiting = true;
+                                        PlayersInfo[DataNetwork1_Int].IsWaiting = false;
 
                                         if (PlayerStanding == 1)
                                             PlayersInfo[DataNetwork1_Int].IsStanding = true;
