@@ -170,8 +170,8 @@ namespace Avatar_Blackjack_Deluxe
 		}
 
 		/// <summary>
-		/// Async callback for the quick match BeginFind. If EndFind throws, it returns silently and
-		/// the "Searching" box stays open for the player to dismiss.
+		/// Async callback for the quick match BeginFind. If EndFind throws, the "Searching" box is
+		/// replaced by an error for the player to dismiss.
 		/// </summary>
 		public void FinishedQuickSearch(IAsyncResult result)
 		{
@@ -183,6 +183,7 @@ namespace Avatar_Blackjack_Deluxe
 			}
 			catch
 			{
+                MessageWindow.Open(ActiveController, 0, LocalizedStrings.Start_QuickMatch + ":", LocalizedStrings.NetworkError_NoMatchesFound, "", LocalizedStrings.MessageBox_Cancel);
 				return;
 			}
 
