@@ -222,11 +222,11 @@ namespace Avatar_Blackjack_Deluxe
                     {
                         Changed = true;
                         MainGame.SoundVolume -= .1f;
-                        // Going below zero clamps to zero without applying it, so the last applied
-                        // sound level can stay at the previous small value.
+                        // Going below zero clamps to zero and applies it, with no click.
                         if (MainGame.SoundVolume < 0)
                         {
                             MainGame.SoundVolume = 0f;
+                            TalviTro.GameSystem.CurrentSoundSystem.SetVolume("Default", MainGame.SoundVolume);
                             SoundBar.ScaleX = MainGame.SoundVolume / 3f;
                         }
                         else
