@@ -226,11 +226,27 @@ namespace Avatar_Blackjack_Deluxe
                 string FilePath = Path.Combine(TheContainer.Path, FileName);
 
                 
-                Stream stream = File.OpenRead(FilePath);
-                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(PlayerSaveData));
+                Stream stream = null;
+                System.Xml.XmlReader reader = null;
+                PlayerSaveData ReturnSaveData;
+                try
+                {
+                    stream = File.OpenRead(FilePath);
+                    System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(PlayerSaveData));
 
-                // A throw here skips Close and Dispose, so the stream and container are left open.
-                PlayerSaveData ReturnSaveData = (PlayerSaveData)serializer.Deserialize(System.Xml.XmlReader.Create(stream));
+                    // A throw here closes the reader, stream and container before the outer catch runs.
+                    reader = System.Xml.XmlReader.Create(stream);
+                    ReturnSaveData = (PlayerSaveData)serializer.Deserialize(reader);
+                }
+                catch
+                {
+                    if (reader != null)
+                        reader.Close();
+                    if (stream != null)
+                        stream.Close();
+                    TheContainer.Dispose();
+                    throw;
+                }
 
                 stream.Close();
                 
