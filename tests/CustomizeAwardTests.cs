@@ -21,6 +21,8 @@ namespace Tests
         {
             this.game = game;
             game.ToTitle();
+            // A new player's awards: a player still signed in from another test keeps the save it joined with.
+            MainGame.ControllerData[0].SaveData = new PlayerSaveData();
         }
 
         static PlayerSaveData SaveData => MainGame.ControllerData[0].SaveData;

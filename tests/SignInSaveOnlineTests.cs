@@ -124,6 +124,12 @@ namespace Tests
             Assert.Contains("<Money>" + money + "</Money>", File.ReadAllText(saved));
             Assert.Equal(File.ReadAllText(saved), File.ReadAllText(saved + "_backup"));
 
+            // Joining again in the same run, with the storage already chosen, keeps the player and the save.
+            JoinOffline();
+            Assert.Equal(Gamertag, MainGame.ControllerData[0].GamerTag);
+            Assert.Equal(money, MainGame.ControllerData[0].SaveData.Money);
+            BackToTitle(PlayerIndex.One);
+
             // The next start: nothing in memory, the save is loaded when controller One joins.
             MainGame.ControllerData[0] = new ControllerInfo();
             game.ToTitle();

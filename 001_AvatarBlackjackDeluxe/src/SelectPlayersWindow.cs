@@ -330,13 +330,13 @@ namespace Avatar_Blackjack_Deluxe
                             IsPlaying[I] = true;
                             UpdatePlayerFrames();
                             // A signed-in player with no storage chosen is asked to pick a storage
-                            // device; everyone else loads from the default location under a
-                            // generated name.
+                            // device; a player who is not signed in loads from the default
+                            // location under a generated name.
                             if ((SG != null) && (MainGame.ControllerData[I].Storage == null))
                             {
                                 GamePlay.PlayerStorageSelection.Open(CheckIndex, 0, "DD");
                             }
-                            else
+                            else if (SG == null)
                             {
                                 MainGame.ControllerData[(int)CheckIndex].Update("Player " + CheckIndex.ToString());
                                 MainGame.ControllerData[(int)CheckIndex].Storage = null;
