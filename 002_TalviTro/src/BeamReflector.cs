@@ -123,7 +123,7 @@ namespace TalviTro
             {
                 return false;
             }
-            t = dPrev / (dPos - dPrev);
+            t = dPrev / (dPrev - dPos);
             Vector3 hitPos = previousPosition + t * (position - previousPosition);
             // Tests the crossing point in the unit-square space, so the bounds check is the same
             // for any rectangle size.
