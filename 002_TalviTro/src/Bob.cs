@@ -159,10 +159,13 @@ namespace TalviTro
                     }   // End of if animate looping
                     else
                     {
-                        // Without looping, the frame steps back at once, so Shape is unchanged and
-                        // animation stops after the first expiry.
-                        Shape = Shape - 1;
-                        Animating = false;
+                        // Without looping, the sequence holds on the end frame and animation stops
+                        // there.
+                        if (Shape > EndAnimation)
+                        {
+                            Shape = Shape - 1;
+                            Animating = false;
+                        }
                     }
                 }
             }   // End of animating code
@@ -362,13 +365,12 @@ namespace TalviTro
 
         public void FadeIn(double Rate)
         {
+            // Enable(true) clears both fade flags, so it runs before AutoFadeIn is set.
+            Enable(true);
             AutoFadeOutDisable = false;
             AutoFadeIn = true;
             AutoFadeInRate = (float)Rate;
             AutoFadeInAlpha = 0;
-            // Enable(true) clears both fade flags, so AutoFadeIn is set again below before the
-            // next Update.
-            Enable(true);
             BobColor = new Color(new Vector4(1, 1, 1, AutoFadeInAlpha));
         }   // End of FadeIn
 
