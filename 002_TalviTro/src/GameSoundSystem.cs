@@ -206,8 +206,11 @@ namespace TalviTro
         {
             if (!SoundSystemReady) return;
             if (BackgroundMusic == null) return;
-            BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
-            BackgroundMusic.Dispose();
+            if (!BackgroundMusic.IsDisposed)
+            {
+                BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
+                BackgroundMusic.Dispose();
+            }
             BackgroundMusic = null;
             Sounds[BackgroundMusicNumber].LastPlayedCue = null;
             // The end sound starts only after the music has been stopped and released.
@@ -298,11 +301,11 @@ namespace TalviTro
         {
             if (!SoundSystemReady) return;
 
-            this.PauseAll3DSounds();
+            if (Sounds3D != null) this.PauseAll3DSounds();
 
             if (IncludeMusic)
                 if (BackgroundMusic != null)
-                    if (BackgroundMusic.IsPlaying)
+                    if (!BackgroundMusic.IsDisposed && BackgroundMusic.IsPlaying)
                         BackgroundMusic.Pause();
 
             for (int i = 0; i < MaxCues; i++)
@@ -320,11 +323,11 @@ namespace TalviTro
         {
             if (!SoundSystemReady) return;
 
-            this.ResumeAll3DSounds();
+            if (Sounds3D != null) this.ResumeAll3DSounds();
 
             if (IncludeMusic)
                 if (BackgroundMusic != null)
-                    if (BackgroundMusic.IsPaused)
+                    if (!BackgroundMusic.IsDisposed && BackgroundMusic.IsPaused)
                         BackgroundMusic.Resume();
 
             for (int i = 0; i < MaxCues; i++)
@@ -349,7 +352,7 @@ namespace TalviTro
                             Sounds[BackgroundMusicNumber].LastPlayedCue = null;
                         }
 
-            this.StopAll3DSounds();
+            if (Sounds3D != null) this.StopAll3DSounds();
 
             // Every slot except the music slot is cleared, including slots whose cues are paused
             // and were not stopped.
