@@ -752,7 +752,7 @@ namespace TalviTro
                         Guide.BeginShowStorageDeviceSelector(FinishedSetStorageDevice, null);
 
                     }
-                    catch{ }
+                    catch { Stage = 0; }
                 }
                 else
                 {
@@ -761,7 +761,7 @@ namespace TalviTro
                         Stage = 1;
                         Guide.BeginShowStorageDeviceSelector(Controller, FinishedSetStorageDevice, null);
                     }
-                    catch { }
+                    catch { Stage = 0; }
                 }
                 return;
             }
@@ -792,7 +792,7 @@ namespace TalviTro
                                         Stage = 10; //Somehow, there's no controller. End here.
 
                     }
-                    catch { }
+                    catch { Stage = 2; }
                 }
                 else
                 {
@@ -803,7 +803,7 @@ namespace TalviTro
                         // async state object and is never read back.
                         Guide.BeginShowMessageBox(Controller, "Are you sure?", Message, new string[] { "Select Storage", "Don't Save" }, 1, MessageBoxIcon.Alert, FinishedStorageMessageBox, "A");
                     }
-                    catch { }
+                    catch { Stage = 2; }
                 }
                 return;
             }
