@@ -700,8 +700,11 @@ namespace TalviTro
                     TerrainMultilightShader.ShadowMapLightPosition.SetValue(shadowLightPos);
 
                     // And grass
-                    TerrainGrassMultilightShader.shadowTexTransform.SetValue(this.lightTransformMatrix);
-                    TerrainGrassMultilightShader.ShadowMapLightPosition.SetValue(shadowLightPos);
+                    if (TerrainGrassMultilightShader != null)
+                    {
+                        TerrainGrassMultilightShader.shadowTexTransform.SetValue(this.lightTransformMatrix);
+                        TerrainGrassMultilightShader.ShadowMapLightPosition.SetValue(shadowLightPos);
+                    }
                 }
 
                 // end new shader stuff
@@ -717,7 +720,10 @@ namespace TalviTro
                     TerrainMultilightShader.Effect.CurrentTechnique = TerrainMultilightShader.Effect.Techniques["MultipleLightsTerrainShadowed"];
 
                     // Grass draw with shadows here too
-                    TerrainGrassMultilightShader.Effect.CurrentTechnique = TerrainGrassMultilightShader.Effect.Techniques["MultipleLightsTerrainGrassAlpha_Shadowed"];
+                    if (TerrainGrassMultilightShader != null)
+                    {
+                        TerrainGrassMultilightShader.Effect.CurrentTechnique = TerrainGrassMultilightShader.Effect.Techniques["MultipleLightsTerrainGrassAlpha_Shadowed"];
+                    }
                 }
                 else
                 {
@@ -725,26 +731,38 @@ namespace TalviTro
                     TerrainMultilightShader.Effect.CurrentTechnique = TerrainMultilightShader.Effect.Techniques["MultipleLightsTerrain"];
 
                     // Grass draw without shadows here too
-                    TerrainGrassMultilightShader.Effect.CurrentTechnique = TerrainGrassMultilightShader.Effect.Techniques["MultipleLightsTerrainGrassAlpha"];
+                    if (TerrainGrassMultilightShader != null)
+                    {
+                        TerrainGrassMultilightShader.Effect.CurrentTechnique = TerrainGrassMultilightShader.Effect.Techniques["MultipleLightsTerrainGrassAlpha"];
+                    }
                 }
 
                 this.worldViewProjLight = Matrix.Identity * this.ShadowViewMatrix * this.ShadowProjectionMatrix;
                 TerrainMultilightShader.worldViewProjLight.SetValue(this.worldViewProjLight);
 
                 // Grass draw with shadows here too
-                TerrainGrassMultilightShader.worldViewProjLight.SetValue(this.worldViewProjLight);
+                if (TerrainGrassMultilightShader != null)
+                {
+                    TerrainGrassMultilightShader.worldViewProjLight.SetValue(this.worldViewProjLight);
+                }
 
 
                 TerrainMultilightShader.world.SetValue(Matrix.Identity);
 
                 // Grass draw with shadows here too
-                TerrainGrassMultilightShader.world.SetValue(Matrix.Identity);
+                if (TerrainGrassMultilightShader != null)
+                {
+                    TerrainGrassMultilightShader.world.SetValue(Matrix.Identity);
+                }
 
                 Terrain.Draw(gt);
 
                 // Wind
-                TerrainGrassMultilightShader.WindTime.SetValue((float)gt.TotalGameTime.TotalSeconds * 0.333f);
-                Terrain.DrawGrass(gt);
+                if (TerrainGrassMultilightShader != null)
+                {
+                    TerrainGrassMultilightShader.WindTime.SetValue((float)gt.TotalGameTime.TotalSeconds * 0.333f);
+                    Terrain.DrawGrass(gt);
+                }
             }
 
 
@@ -1848,7 +1866,7 @@ namespace TalviTro
             {
                 // Uses the terrain's grid module, so Terrain must exist here.
                 int SWM = Terrain.GetWorldModuleNumber(RayStart.X, RayStart.Y, RayStart.Z);
-                if (WorldModules[SWM].Enabled == false)
+                if (SWM <= 0 || WorldModules[SWM].Enabled == false)
                 {
                     return (-1000f);
                 }
