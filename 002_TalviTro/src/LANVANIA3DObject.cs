@@ -263,6 +263,12 @@ namespace TalviTro
                 throw new ArgumentException("Tried to compare a 3D Object with a " + obj.GetType().Name);
             }
 
+            // Equal distances, including an object compared with itself, are equal
+            if (DistanceFromCamera == tobj.DistanceFromCamera)
+            {
+                return 0;
+            }
+
             // Compare and return properly
             if (System.SortForward)
             {
@@ -384,10 +390,10 @@ namespace TalviTro
             }
 
             // Then, add in the scale matrix
-            if (ScaleX != 1.0f)
+            if (ScaleX != 1.0f || ScaleY != 1.0f || ScaleZ != 1.0f)
             {
-                Matrix.CreateScale(ScaleX, out TempMatrix);
-                Matrix.Multiply(ref ObjectMatrix, ref TempMatrix, out ObjectMatrix);
+                Matrix.CreateScale(ScaleX, ScaleY, ScaleZ, out TempMatrix);
+                Matrix.Multiply(ref TempMatrix, ref ObjectMatrix, out ObjectMatrix);
             }
 
             // Lastly, add the position matrix
@@ -1503,11 +1509,18 @@ namespace TalviTro
                     ModelMesh myMesh = System.Models[ModelNumber].Mesh.Meshes[i];
                     for (int ii = 0; ii < myMesh.MeshParts.Count; ii++)
                     {
-                        // A part whose effect is not a BasicPaletteEffect throws at the cast and
-                        // is skipped, leaving its original effect and default PartData.
+                        // A part whose effect was already replaced by an earlier SetModel keeps
+                        // that effect and takes its texture from it; other errors skip the part.
                         try
                         {
                             ModelMeshPart cPart = myMesh.MeshParts[ii];
+                            if (!(cPart.Effect is BasicPaletteEffect))
+                            {
+                                PartData[i].TextureOverride = cPart.Effect.Parameters["diffuseTexture"].GetValueTexture2D();
+                                PartData[i].AmbientColor = Vector4.One;
+                                PartData[i].Name = System.Models[ModelNumber].Mesh.Meshes[i].Name;
+                                continue;
+                            }
                             BasicPaletteEffect myBasicEffect = (BasicPaletteEffect)cPart.Effect;
 
                             // Each part gets its own clone so the object's parameters do not
@@ -1561,11 +1574,11 @@ namespace TalviTro
             if (PieceTextures == null || PieceTextures.Length < System.Models[ModelNumber].Mesh.Meshes.Count)
             {
                 PieceTextures = new Texture2D[System.Models[ModelNumber].Mesh.Meshes.Count];
-
-                // Make the model-part data buiffer, which holds Per Sub-Mesh values such as texttures and color
-                if (UseSubParts)
-                    PartData = new PerPartData[System.Models[ModelNumber].Mesh.Meshes.Count];
             }
+
+            // Make the model-part data buiffer, which holds Per Sub-Mesh values such as texttures and color
+            if (UseSubParts)
+                PartData = new PerPartData[System.Models[ModelNumber].Mesh.Meshes.Count];
 
             // Set the textures to it 
             for (int i = 0; i < System.Models[ModelNumber].Mesh.Meshes.Count; i++)
@@ -1814,7 +1827,9 @@ namespace TalviTro
 
             // First, test sphere to see if the ray intersects the model at all
             CollisionSphere.Contains(ref RayStart, out ct);
-            if ((ct == ContainmentType.Disjoint) && (CollisionSphere.Contains(RayEnd) == ContainmentType.Disjoint)) 
+            Vector3.Subtract(ref RayEnd, ref RayStart, out RayDirection);
+            if ((ct == ContainmentType.Disjoint) && (CollisionSphere.Contains(RayEnd) == ContainmentType.Disjoint)
+                && !(CollisionSphere.Intersects(new Ray(RayStart, Vector3.Normalize(RayDirection))) <= RayDirection.Length())) 
                 return -1100; 
 
             if (System.Models[ModelNumber].collision_mesh.PointIntersect(ref TestVectorA, ref TestVectorB,
