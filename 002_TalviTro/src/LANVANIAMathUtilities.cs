@@ -154,17 +154,17 @@ namespace TalviTro
         #region ProjectionOntoNormal
 
         /// <summary>
-        /// Scales v by its dot with normal rather than scaling normal; the result lies along v, not
-        /// along the normal.
+        /// Scales normal by its dot with v; the result lies along the normal, which must be unit
+        /// length.
         /// </summary>
         public static Vector3 ProjectionOntoNormal(Vector3 v, Vector3 normal)
         {
-            return v * Dot(ref v, ref normal);
+            return normal * Dot(ref v, ref normal);
         }
 
         public static void ProjectionOntoNormal(ref Vector3 v, ref Vector3 normal, out Vector3 result)
         {
-            result = v * Dot(ref v, ref normal);
+            result = normal * Dot(ref v, ref normal);
         }
         #endregion
 
@@ -571,18 +571,17 @@ namespace TalviTro
         /// </summary>
         public static void CreateShadowMatrix(ref Plane plane, ref Vector3 light, float lightType, out Matrix result)
         {
-            float dotProduct = Dot(ref plane.Normal, ref light);
+            float dotProduct = Dot(ref plane.Normal, ref light) + plane.D * lightType;
             float planeX = plane.Normal.X;
             float planeY = plane.Normal.Y;
             float planeZ = plane.Normal.Z;
 
-            // This is (n·L)I + outer(plane, L) with the plane taken as the 4-vector (n, d); the
-            // sign convention differs from a matrix built as dot*I - P*L, so the light vector's
-            // sign must match what callers expect.
-            result = new Matrix(planeX * light.X + dotProduct, planeX * light.Y, planeX * light.Z, planeX * lightType,
-                                planeY * light.X, planeY * light.Y + dotProduct, planeY * light.Z, planeY * lightType,
-                                planeZ * light.X, planeZ * light.Y, planeZ * light.Z + dotProduct, planeZ * lightType,
-                                plane.D * light.X, plane.D * light.Y, plane.D * light.Z, plane.D * lightType + dotProduct);
+            // This is (P·L)I - outer(plane, L) with the plane taken as the 4-vector (n, d) and the
+            // light as the 4-vector (L, lightType).
+            result = new Matrix(dotProduct - planeX * light.X, -planeX * light.Y, -planeX * light.Z, -planeX * lightType,
+                                -planeY * light.X, dotProduct - planeY * light.Y, -planeY * light.Z, -planeY * lightType,
+                                -planeZ * light.X, -planeZ * light.Y, dotProduct - planeZ * light.Z, -planeZ * lightType,
+                                -plane.D * light.X, -plane.D * light.Y, -plane.D * light.Z, dotProduct - plane.D * lightType);
         }
         #endregion
 
@@ -680,6 +679,7 @@ namespace TalviTro
             result.M33 = zf / (zf - zn);
             result.M34 = 1;
             result.M43 = zn * zf / (zn - zf);
+            result.M44 = 0;
 
             return result;
         }
@@ -867,9 +867,8 @@ namespace TalviTro
             float oneOverSin = 1.0f / Sin(angle);
 
             angle = angle * 2.0f;
-            // The axis components are negated, so the returned axis points opposite the
-            // quaternion's vector part; keep this sign consistent with callers.
-            axis = new Vector3(-q.X * oneOverSin, -q.Y * oneOverSin, -q.Z * oneOverSin);
+            // The axis is the quaternion's vector part scaled to unit length.
+            axis = new Vector3(q.X * oneOverSin, q.Y * oneOverSin, q.Z * oneOverSin);
         }
         #endregion
 
@@ -889,16 +888,14 @@ namespace TalviTro
         #region Normalize
 
         /// <summary>
-        /// Divides by the length of all four components including D, not by the normal's length
-        /// alone, so the result is not a unit-normal plane unless D is 0. Distances from
-        /// DistanceToPoint are scaled accordingly.
+        /// Divides all four components by the normal's length, so the result is a unit-normal
+        /// plane and DistanceToPoint gives true distances.
         /// </summary>
         public static void Normalize(ref Plane plane)
         {
             float magnitude = 1.0f / Sqrt((plane.Normal.X * plane.Normal.X)
                                                  + (plane.Normal.Y * plane.Normal.Y)
-                                                 + (plane.Normal.Z * plane.Normal.Z)
-                                                 + (plane.D * plane.D));
+                                                 + (plane.Normal.Z * plane.Normal.Z));
             plane.Normal.X = plane.Normal.X * magnitude;
             plane.Normal.Y = plane.Normal.Y * magnitude;
             plane.Normal.Z = plane.Normal.Z * magnitude;
@@ -1171,9 +1168,9 @@ namespace TalviTro
             {
                 float dot = Dot(ref planes[i].Normal, ref direction);
                 float distOrigin = DistanceToPoint(ref planes[i], ref origin);
-                // An origin lying on any face plane returns true at once with hitDistance left at
-                // 0, even if the origin is outside the box's extent on other axes.
-                if (AlmostZero(distOrigin))
+                // An origin lying on any face plane within the box returns true at once with
+                // hitDistance left at 0.
+                if (AlmostZero(distOrigin) && box.Contains(origin) != ContainmentType.Disjoint)
                 {
                     return true;
                 }
