@@ -217,8 +217,8 @@ namespace TalviTro
         /// <param name="Batch"></param>
         internal override void Draw(SpriteBatch Batch, int ParentX, int ParentY)
         {
-            // Every item with no Buffer goes through DrawString, so any unset Text among the first
-            // TotalItems entries reaches DrawString as null.
+            // Every item with no Buffer goes through DrawString, except an item among the first
+            // TotalItems entries whose Text is still unset, which is skipped.
             for (int c = 0; c < TotalItems; c++)
             {
                 if (Items[c].Buffer != null)
@@ -271,7 +271,7 @@ namespace TalviTro
                         }
                     }
                 }
-                else
+                else if (Items[c].Text != null)
                 {
                     TempV2.X = X + Items[c].Position.X + ParentX;
                     if (HasMarker)
