@@ -144,6 +144,7 @@ namespace TalviTro
                 // Reaching zero alpha disables the label. The alpha is not restored here.
                 if (AutoFadeOutDisableAlpha <= 0)
                 {
+                    AutoFadeOutDisable = false;
                     this.Enable(false);
                     return;
                 }
