@@ -629,7 +629,7 @@ this.System.Models[SourceObject.ModelNumber].CollisionObject2, ref this.Objects[
         {
             // -1050 is the "no ground found" height. Callers compare against it.
             if (!Enabled) return -1050f;
-            if (CullingSphere.Contains(RayStart) != ContainmentType.Intersects && CullingSphere.Contains(RayEnd) != ContainmentType.Intersects) return -1050f;
+            if (CullingSphere.Contains(RayStart) == ContainmentType.Disjoint && CullingSphere.Contains(RayEnd) == ContainmentType.Disjoint) return -1050f;
             // Starting at -1050 means the highest surface hit by any stand-on object wins, and the
             // result stays -1050 when nothing is hit.
             Height = -1050f; HeightTest = 0f;
