@@ -30,7 +30,7 @@ namespace TalviTro
             }
             else
             {
-                t = distanceFrom / (distanceTo - distanceFrom);
+                t = distanceFrom / (distanceFrom - distanceTo);
                 normal = Plane.Normal;
                 hit= true;
             }
