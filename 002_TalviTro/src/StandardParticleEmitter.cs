@@ -104,9 +104,9 @@ namespace  TalviTro
 
 
                 case StandardParticleEmitterShape.Hose:
-                    // The polar angle spans half the cone angle around local +Z; EmitDirection is
-                    // not read for the hose. With the default pi/2 the angle is in [0, pi/4), so z
-                    // stays at or above about 0.707. The vector has unit length.
+                    // The polar angle spans half the cone angle around EmitDirection. With the default
+                    // pi/2 the angle is in [0, pi/4), so the component along EmitDirection stays at or
+                    // above about 0.707 of its length. The vector has the length of EmitDirection.
                     float angle = RandomFloat() * this.HoseConeAngle * 0.5f;
                     float parallelAngle = RandomFloat() * MathHelper.TwoPi;
                     float sinAngle, cosAngle;
@@ -115,7 +115,7 @@ namespace  TalviTro
                     LANVANIAMathUtilities.SinCos(parallelAngle, out sinParallelAngle, out cosParallelAngle);
 
                     position = Microsoft.Xna.Framework.Vector3.Zero;
-                    direction = new Microsoft.Xna.Framework.Vector3(sinAngle * cosParallelAngle, sinAngle * sinParallelAngle, cosAngle);
+                    direction = OrientToDirection(new Microsoft.Xna.Framework.Vector3(sinAngle * cosParallelAngle, sinAngle * sinParallelAngle, cosAngle), this.EmitDirection);
                     break;
 
                 case StandardParticleEmitterShape.Point:
@@ -158,6 +158,18 @@ namespace  TalviTro
         static float RandomFloat()
         {
             return (float)random.NextDouble();
+        }
+
+        private static Microsoft.Xna.Framework.Vector3 OrientToDirection(Microsoft.Xna.Framework.Vector3 local, Microsoft.Xna.Framework.Vector3 target)
+        {
+            float length = target.Length();
+            if (length == 0)
+                return local;
+            Microsoft.Xna.Framework.Vector3 n = target / length;
+            Microsoft.Xna.Framework.Vector3 helper = Math.Abs(n.X) < 0.9f ? Microsoft.Xna.Framework.Vector3.UnitX : Microsoft.Xna.Framework.Vector3.UnitY;
+            Microsoft.Xna.Framework.Vector3 u = Microsoft.Xna.Framework.Vector3.Normalize(Microsoft.Xna.Framework.Vector3.Cross(helper, n));
+            Microsoft.Xna.Framework.Vector3 v = Microsoft.Xna.Framework.Vector3.Cross(n, u);
+            return (u * local.X + v * local.Y + n * local.Z) * length;
         }
 
         static float RandomFloat2()
