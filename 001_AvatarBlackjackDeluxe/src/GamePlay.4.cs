@@ -23,7 +23,7 @@ namespace Avatar_Blackjack_Deluxe
                     CurrentTableState = TableState.ComputerPause;
                     // Table states are laid out in blocks of 12 per seat. For example, seat 1
                     // gives 42 + 12 = 54 and seat 2 gives 66.
-                    ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                    ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                     ComputerPauseTimer = 3f;
                 }
                 CurrentPlayer = Which;
@@ -35,15 +35,15 @@ namespace Avatar_Blackjack_Deluxe
                     case MoveOption.Stand:
                         {
                             CurrentTableState = TableState.ComputerPause;
-                            ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                            ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                             ComputerPauseTimer = 3f;
                             PlayDealerVoice(GameSounds.Voice_F_PlayerStands, Which);
                             if (PlayersInfo[Which].NumberOfSplitCards > 0)
                             {
-                                // A seat that has split moves next to its split-hand state (37 +
-                                // 12 * Which) instead of 42 + 12 * Which. The split hand then gets
-                                // its own turn after the main hand stands.
-                                ComputerPauseNextState = (TableState)(37 + 12 * Which);
+                                // A seat that has split moves next to its split-hand state
+                                // instead of its end of turn. The split hand then gets its own turn
+                                // after the main hand stands.
+                                ComputerPauseNextState = TableState.Player1SplitBeginTurn + 12 * Which;
                             }
                             AvatarPlayers[Which].PlayCustomAvatarAnimation(2);
                             break;
@@ -75,7 +75,7 @@ namespace Avatar_Blackjack_Deluxe
                             DealingACard = true;
                             DealingTo = Which;
                             DealTimer = 1f;
-                            CurrentTableState = (TableState)(33 + 12 * Which);
+                            CurrentTableState = TableState.Player1DoublesDown + 12 * Which;
                             PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, Which);
                             break;
                         }
@@ -86,7 +86,7 @@ namespace Avatar_Blackjack_Deluxe
                             DealingACard = true;
                             DealingTo = Which;
                             DealTimer = 1f;
-                            CurrentTableState = (TableState)(34 + 12 * Which);
+                            CurrentTableState = TableState.Player1Hits + 12 * Which;
                             AvatarPlayers[Which].PlayCustomAvatarAnimation(1);
                             break;
                         }
@@ -119,7 +119,7 @@ namespace Avatar_Blackjack_Deluxe
                             DealingACard = true;
                             DealingTo = Which;
                             DealTimer = 1f;
-                            CurrentTableState = (TableState)(34 + 12 * Which);
+                            CurrentTableState = TableState.Player1Hits + 12 * Which;
                             break;
                         }
                 }
@@ -129,11 +129,11 @@ namespace Avatar_Blackjack_Deluxe
                 return;
             }
             // With no main cards or no open time window, there is nothing to decide. The seat goes
-            // to the pause that leads to its 42 + 12 * Which state.
+            // to the pause that leads to its end of turn.
             if (PlayersInfo[Which].NumberOfMainCards == 0 || !TimeWindow.IsOpen)
             {
                 CurrentTableState = TableState.ComputerPause;
-                ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                 ComputerPauseTimer = 3f;
                 return;
             }
@@ -164,13 +164,13 @@ namespace Avatar_Blackjack_Deluxe
                             {
                                 PlayDealerVoice(GameSounds.Voice_F_PlayerStands, Which);
                                 CurrentTableState = TableState.ComputerPause;
-                                ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                                ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                                 // A human stand pauses for 2 seconds, where a computer stand
                                 // pauses for 3.
                                 ComputerPauseTimer = 2f;
                                 if (PlayersInfo[Which].NumberOfSplitCards > 0)
                                 {
-                                    ComputerPauseNextState = (TableState)(37 + 12 * Which);
+                                    ComputerPauseNextState = TableState.Player1SplitBeginTurn + 12 * Which;
                                 }
                                 AvatarPlayers[Which].PlayCustomAvatarAnimation(2);
                                 // Each human move is sent to all players only when a network
@@ -199,7 +199,7 @@ namespace Avatar_Blackjack_Deluxe
                                 DealingTo = Which;
                                 DealTimer = 1f;
                                 PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, Which);
-                                CurrentTableState = (TableState)(33 + 12 * Which);
+                                CurrentTableState = TableState.Player1DoublesDown + 12 * Which;
                                 if (MainGame.networkSession != null)
                                 {
                                     SendMessageToAllPlayers(NetworkPacketTypes.Send_DoubleDown, Which, 0);
@@ -213,7 +213,7 @@ namespace Avatar_Blackjack_Deluxe
                                 DealingACard = true;
                                 DealingTo = Which;
                                 DealTimer = 1f;
-                                CurrentTableState = (TableState)(34 + 12 * Which);
+                                CurrentTableState = TableState.Player1Hits + 12 * Which;
                                 AvatarPlayers[Which].PlayCustomAvatarAnimation(1);
                                 if (MainGame.networkSession != null)
                                 {
@@ -242,7 +242,7 @@ namespace Avatar_Blackjack_Deluxe
                                 DealingACard = true;
                                 DealingTo = Which;
                                 DealTimer = 1f;
-                                CurrentTableState = (TableState)(34 + 12 * Which);
+                                CurrentTableState = TableState.Player1Hits + 12 * Which;
                                 if (MainGame.networkSession != null)
                                 {
                                     SendMessageToAllPlayers(NetworkPacketTypes.Send_Split, Which, 0);
@@ -272,7 +272,7 @@ namespace Avatar_Blackjack_Deluxe
                 if (PlayersInfo[Which].IsWaiting)
                 {
                     CurrentTableState = TableState.ComputerPause;
-                    ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                    ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                     ComputerPauseTimer = 3f;
                 }
                 CurrentPlayer = Which;
@@ -281,10 +281,10 @@ namespace Avatar_Blackjack_Deluxe
                 {
                     case MoveOption.Stand:
                         {
-                            // Standing on the split hand always leads to the seat's 42 + 12 *
-                            // Which state, because no further hand remains.
+                            // Standing on the split hand always leads to the seat's end of turn,
+                            // because no further hand remains.
                             CurrentTableState = TableState.ComputerPause;
-                            ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                            ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                             ComputerPauseTimer = 3f;
                             PlayDealerVoice(GameSounds.Voice_F_PlayerStands, Which);
                             AvatarPlayers[Which].PlayCustomAvatarAnimation(2);
@@ -317,10 +317,9 @@ namespace Avatar_Blackjack_Deluxe
                             DealingACard = true;
                             DealingTo = Which;
                             DealTimer = 1f;
-                            // A split double down moves to 39 + 12 * Which, and a split hit moves
-                            // to 41 + 12 * Which. These states differ from the main hand's 33 and
-                            // 34 offsets.
-                            CurrentTableState = (TableState)(39 + 12 * Which);
+                            // A split double down and a split hit move to the split hand's own
+                            // states, not the main hand's.
+                            CurrentTableState = TableState.Player1SplitDoublesDown + 12 * Which;
                             PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, Which);
                             if (MainGame.networkSession != null)
                             {
@@ -335,7 +334,7 @@ namespace Avatar_Blackjack_Deluxe
                             DealingACard = true;
                             DealingTo = Which;
                             DealTimer = 1f;
-                            CurrentTableState = (TableState)(41 + 12 * Which);
+                            CurrentTableState = TableState.Player1SplitHits + 12 * Which;
                             AvatarPlayers[Which].PlayCustomAvatarAnimation(1);
                             if (MainGame.networkSession != null)
                             {
@@ -352,7 +351,7 @@ namespace Avatar_Blackjack_Deluxe
             if (PlayersInfo[Which].NumberOfSplitCards == 0 || !TimeWindow.IsOpen)
             {
                 CurrentTableState = TableState.ComputerPause;
-                ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                 ComputerPauseTimer = 3f;
                 return;
             }
@@ -375,7 +374,7 @@ namespace Avatar_Blackjack_Deluxe
                             {
                                 PlayDealerVoice(GameSounds.Voice_F_PlayerStands, Which);
                                 CurrentTableState = TableState.ComputerPause;
-                                ComputerPauseNextState = (TableState)(42 + 12 * Which);
+                                ComputerPauseNextState = TableState.Player1EndTurn + 12 * Which;
                                 ComputerPauseTimer = 2f;
                                 AvatarPlayers[Which].PlayCustomAvatarAnimation(2);
                                 if (MainGame.networkSession != null)
@@ -402,7 +401,7 @@ namespace Avatar_Blackjack_Deluxe
                                 DealingTo = Which;
                                 DealTimer = 1f;
                                 PlayDealerVoice(GameSounds.Voice_F_PlayerDoubles, Which);
-                                CurrentTableState = (TableState)(39 + 12 * Which);
+                                CurrentTableState = TableState.Player1SplitDoublesDown + 12 * Which;
                                 if (MainGame.networkSession != null)
                                 {
                                     SendMessageToAllPlayers(NetworkPacketTypes.Send_SplitDoubleDown, Which, 0);
@@ -416,7 +415,7 @@ namespace Avatar_Blackjack_Deluxe
                                 DealingACard = true;
                                 DealingTo = Which;
                                 DealTimer = 1f;
-                                CurrentTableState = (TableState)(41 + 12 * Which);
+                                CurrentTableState = TableState.Player1SplitHits + 12 * Which;
                                 AvatarPlayers[Which].PlayCustomAvatarAnimation(1);
                                 if (MainGame.networkSession != null)
                                 {
