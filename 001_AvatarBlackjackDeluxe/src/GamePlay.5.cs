@@ -181,7 +181,7 @@ namespace Avatar_Blackjack_Deluxe
                     {
                         // Blackjack
                         
-                        ulong BonusWin = (ulong)((ulong)PlayersInfo[WhichPlayer].Bet * 2) + (ulong)GetPlayerMainCardBonus(WhichPlayer);
+                        ulong BonusWin = (ulong)PlayersInfo[WhichPlayer].Bet * 2 + (ulong)GetPlayerMainCardBonus(WhichPlayer);
 
                         // Unlock Achievements
 
@@ -243,7 +243,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             // Even money plus the card bonus. For example, a bet of 50 with no
                             // bonus pays 50*2 = 100.
-                            ulong Win = (ulong)((ulong)PlayersInfo[WhichPlayer].Bet * 2) + (ulong)GetPlayerMainCardBonus(WhichPlayer);
+                            ulong Win = (ulong)PlayersInfo[WhichPlayer].Bet * 2 + (ulong)GetPlayerMainCardBonus(WhichPlayer);
 
                             // Unlock Achievements
 
@@ -362,7 +362,7 @@ namespace Avatar_Blackjack_Deluxe
                 {
                     // Blackjack
                     
-                    ulong BonusWin = (ulong)((ulong)PlayersInfo[WhichPlayer].SplitBet * 2) + (ulong)GetPlayerSplitCardBonus(WhichPlayer);
+                    ulong BonusWin = (ulong)PlayersInfo[WhichPlayer].SplitBet * 2 + (ulong)GetPlayerSplitCardBonus(WhichPlayer);
 
                     // Unlock Achievements
 
@@ -416,7 +416,7 @@ namespace Avatar_Blackjack_Deluxe
                     }
                     else
                     {
-                        ulong Win = (ulong)((ulong)PlayersInfo[WhichPlayer].SplitBet * 2) + (ulong)GetPlayerSplitCardBonus(WhichPlayer);
+                        ulong Win = (ulong)PlayersInfo[WhichPlayer].SplitBet * 2 + (ulong)GetPlayerSplitCardBonus(WhichPlayer);
 
                         PlayDealerVoice(GameSounds.Voice_F_PlayerWins, WhichPlayer, (int)Win);
 

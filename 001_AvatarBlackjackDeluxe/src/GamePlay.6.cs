@@ -296,7 +296,7 @@ namespace Avatar_Blackjack_Deluxe
             GameSystem.CurrentBobSystem.CreateBob(11, NamePlateAtX + 20, NamePlateAtY + 16, 9);
             // At the table the dealer stands at z 55, while on the title screen it is placed at z
             // 60.
-            DealerAvatar = GameSystem.Current3DSystem.CreateAvatar(1, 5, (float)0.0f, (float)5.0f,
+            DealerAvatar = GameSystem.Current3DSystem.CreateAvatar(1, 5, 0.0f, 5.0f,
                 55.0f, AvatarDealers.GetDealerAvatarDescription(GamePlay.GR_DealerType), true, false);
             DealerAvatar.SetScale(50, 50, 50);
             DealerAvatar.PlayPresetAvatarAnimation(AvatarAnimationPreset.Stand0);
@@ -779,18 +779,18 @@ namespace Avatar_Blackjack_Deluxe
                 {
                     GR_DealerType = 7 + RandomNumbers.Next(3);
                 }
-                DealerAvatar = GameSystem.Current3DSystem.CreateAvatar(1, 5, (float)0.0f,
-                    (float)0.0f, 60.0f, AvatarDealers.GetDealerAvatarDescription(GamePlay.GR_DealerType), true, false);
+                DealerAvatar = GameSystem.Current3DSystem.CreateAvatar(1, 5, 0.0f,
+                    0.0f, 60.0f, AvatarDealers.GetDealerAvatarDescription(GamePlay.GR_DealerType), true, false);
                 DealerAvatar.SetScale(50, 50, 50);
                 DealerAvatar.PlayPresetAvatarAnimation(AvatarAnimationPreset.Stand0);
                 // random players
-                CreateRandomAvatarPlayer(0, (float)-123.0f, (float)0.0f, (float)-18.0f, (float)240.0f);
-                CreateRandomAvatarPlayer(1, (float)-85.0f, (float)0.0f, (float)-51.0f, (float)210.0f);
-                CreateRandomAvatarPlayer(2, (float)-35.0f, (float)0.0f, (float)-59.0f, (float)180.0f);
-                CreateRandomAvatarPlayer(3, (float)0.0f, (float)0.0f, (float)-59.0f, (float)180.0f);
-                CreateRandomAvatarPlayer(4, (float)35.0f, (float)0.0f, (float)-59.0f, (float)180.0f);
-                CreateRandomAvatarPlayer(5, (float)85.0f, (float)0.0f, (float)-51.0f, (float)150.0f);
-                CreateRandomAvatarPlayer(6, (float)123.0f, (float)0.0f, (float)-18.0f, (float)120.0f);
+                CreateRandomAvatarPlayer(0, -123.0f, 0.0f, -18.0f, 240.0f);
+                CreateRandomAvatarPlayer(1, -85.0f, 0.0f, -51.0f, 210.0f);
+                CreateRandomAvatarPlayer(2, -35.0f, 0.0f, -59.0f, 180.0f);
+                CreateRandomAvatarPlayer(3, 0.0f, 0.0f, -59.0f, 180.0f);
+                CreateRandomAvatarPlayer(4, 35.0f, 0.0f, -59.0f, 180.0f);
+                CreateRandomAvatarPlayer(5, 85.0f, 0.0f, -51.0f, 150.0f);
+                CreateRandomAvatarPlayer(6, 123.0f, 0.0f, -18.0f, 120.0f);
             }
             IsOnTitleScreen = true;
             State = PlayState.WaitingForCatchUp;

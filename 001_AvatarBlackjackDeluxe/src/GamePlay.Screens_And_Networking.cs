@@ -333,7 +333,7 @@ namespace Avatar_Blackjack_Deluxe
                         }
                         SendMessageToPlayer(GetLocalNumberFromPlayerNumber(LocalPlayerLoop), NetworkPacketTypes.AddMe, gje.Gamer,
                                             LocalPlayerLoop, PlayersInfo[LocalPlayerLoop].FavoriteAward,
-                                            (ulong)PlayersInfo[LocalPlayerLoop].Money, ReturnType, PlayersInfo[LocalPlayerLoop].Avatar);
+                                            PlayersInfo[LocalPlayerLoop].Money, ReturnType, PlayersInfo[LocalPlayerLoop].Avatar);
                     }
                 } 
                 #endregion
@@ -403,7 +403,7 @@ namespace Avatar_Blackjack_Deluxe
                         }
                         SendMessageToPlayer(GetLocalNumberFromPlayerNumber(LocalPlayerLoop), NetworkPacketTypes.AddMe, gje.Gamer,
                                             LocalPlayerLoop, PlayersInfo[LocalPlayerLoop].FavoriteAward,
-                                            (ulong)PlayersInfo[LocalPlayerLoop].Money, ReturnType, PlayersInfo[LocalPlayerLoop].Avatar);
+                                            PlayersInfo[LocalPlayerLoop].Money, ReturnType, PlayersInfo[LocalPlayerLoop].Avatar);
                     }
                 }
 

@@ -35,7 +35,7 @@ namespace Avatar_Blackjack_Deluxe
                     {
                         if (TheGamer.Id != sender.Id)
                         {
-                            MessageType = (int)packetReader.ReadInt16();
+                            MessageType = packetReader.ReadInt16();
                             DataNetwork1_Int = (int)packetReader.ReadUInt64();
                             DataNetwork2_Int = (int)packetReader.ReadUInt64();
 
@@ -47,8 +47,8 @@ namespace Avatar_Blackjack_Deluxe
                                     if (TheGamer.Id == MainGame.networkSession.LocalGamers[0].Id && IsPlayerSlot(DataNetwork1_Int) && IsAwardIndex(DataNetwork2_Int))
                                     {
                                         ulong PlayerMoney = packetReader.ReadUInt64();
-                                        ulong PlayerStanding = (ulong)packetReader.ReadUInt64();
-                                        int sizeOfDescrim = (int)(ulong)packetReader.ReadUInt64();
+                                        ulong PlayerStanding = packetReader.ReadUInt64();
+                                        int sizeOfDescrim = (int)packetReader.ReadUInt64();
                                         if (sizeOfDescrim < 0 || sizeOfDescrim > packetReader.Length - packetReader.Position)
                                             break;
                                         byte[] Descrim = packetReader.ReadBytes(sizeOfDescrim);

@@ -148,11 +148,11 @@ namespace Avatar_Blackjack_Deluxe
 		/// </summary>
 		public void FinishedJoining(IAsyncResult result)
 		{
-			(MainGame.networkSession) = null;
+			MainGame.networkSession = null;
 
 			try
 			{
-				(MainGame.networkSession) = NetworkSession.EndJoin(result);
+				MainGame.networkSession = NetworkSession.EndJoin(result);
 
 				MessageWindow.Close();
 				MenuItemSelected = 0;
@@ -584,11 +584,11 @@ namespace Avatar_Blackjack_Deluxe
 
 		bool SessionCreated(IAsyncResult result)
 		{
-			(MainGame.networkSession) = null;
+			MainGame.networkSession = null;
 
 			try
 			{
-				(MainGame.networkSession) = NetworkSession.EndCreate(result);
+				MainGame.networkSession = NetworkSession.EndCreate(result);
                 (MainGame.networkSession).AllowHostMigration = true;
 				return true;
 			}

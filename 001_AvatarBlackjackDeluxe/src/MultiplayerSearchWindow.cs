@@ -315,7 +315,7 @@ namespace Avatar_Blackjack_Deluxe
 
             // Property 6 flags robot players. Zero means none, and any other value means the table
             // has them.
-            if (Session.SessionProperties[6].Value==(int)0)
+            if (Session.SessionProperties[6].Value==0)
             {
                 Voice.SetText("No Robot Players");
             }
@@ -359,7 +359,7 @@ namespace Avatar_Blackjack_Deluxe
                 // are left unset, so they do not filter.
                 NetworkSessionProperties searchProperties = new NetworkSessionProperties();
 
-                searchProperties[0] = (int)1;
+                searchProperties[0] = 1;
                 searchProperties[1] = null;
                 searchProperties[5] = null;
                 searchProperties[4] = null;
@@ -489,7 +489,7 @@ namespace Avatar_Blackjack_Deluxe
                 {
                     NetworkSessionProperties searchProperties = new NetworkSessionProperties();
 
-                    searchProperties[0] = (int)1;
+                    searchProperties[0] = 1;
                     searchProperties[1] = null;
                     searchProperties[5] = null;
                     searchProperties[4] = null;
@@ -558,7 +558,7 @@ namespace Avatar_Blackjack_Deluxe
                             {
                                 NetworkSessionProperties searchProperties = new NetworkSessionProperties();
 
-                                searchProperties[0] = (int)1;
+                                searchProperties[0] = 1;
 
                                 SignedInGamer[] Gamers = new SignedInGamer[GamePlay.SelectPlayers.GetNumberOfPlayers()];
 
