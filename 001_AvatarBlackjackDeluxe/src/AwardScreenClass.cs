@@ -280,7 +280,7 @@ namespace Avatar_Blackjack_Deluxe
                 {
                     BoxWidth += Line2Width;
                 }
-                MainGame.GameSystem.SoundSystem.PlaySound(5);
+                MainGame.GameSystem.SoundSystem.PlaySound((int)GameSounds.AwardProgress);
             }
             if (State == AwardState.IconAppearing)
             {
@@ -319,7 +319,7 @@ namespace Avatar_Blackjack_Deluxe
                     // for a completed award.
                     if (CurrentAward.Got)
                     {
-                        MainGame.GameSystem.SoundSystem.PlaySound(4);
+                        MainGame.GameSystem.SoundSystem.PlaySound((int)GameSounds.AwardGot);
                     }
                     // Text stays for 3 seconds, counted from when the box is fully open, and its
                     // fade-in time is included in that 3 seconds.

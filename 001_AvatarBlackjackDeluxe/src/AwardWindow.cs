@@ -217,7 +217,7 @@ namespace Avatar_Blackjack_Deluxe
              || (GameSystem.CurrentInputSystem.BPressed(ActiveController) == true))
             {
                 this.Close();
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 GameSystem.CurrentInputSystem.ResetControllers();
                 if (Changed == true)
                 {
@@ -251,12 +251,12 @@ namespace Avatar_Blackjack_Deluxe
                         }
                     }
                     MainGame.FavoriteAwardChanged = true;
-                    GameSystem.CurrentSoundSystem.PlaySound(1);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                     Changed = true;
                 }
                 else
                 {
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                 }
             }
             // Counts down once per call and never goes below zero. The D-pad is always accepted,
@@ -273,7 +273,7 @@ namespace Avatar_Blackjack_Deluxe
                 if (SelectedAward < 7)
                 {
                     SelectedAward = SelectedAward + 6;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 30;
             }
@@ -282,7 +282,7 @@ namespace Avatar_Blackjack_Deluxe
                 if (SelectedAward > 6)
                 {
                     SelectedAward = SelectedAward - 6;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 30;
             } 
@@ -291,7 +291,7 @@ namespace Avatar_Blackjack_Deluxe
                 if (SelectedAward > 1)
                 {
                     SelectedAward--;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 30;
             }
@@ -300,7 +300,7 @@ namespace Avatar_Blackjack_Deluxe
                 if (SelectedAward < 12)
                 {
                     SelectedAward++;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 30;
             }
@@ -314,7 +314,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (SelectedAward < 7)
                     {
                         SelectedAward = SelectedAward + 6;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 30;
                 }
@@ -323,7 +323,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (SelectedAward > 6)
                     {
                         SelectedAward = SelectedAward - 6;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 30;
                 }
@@ -333,7 +333,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (SelectedAward > 1)
                     {
                         SelectedAward--;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 30;
                 }
@@ -342,7 +342,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (SelectedAward < 12)
                     {
                         SelectedAward++;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 30;
                 }

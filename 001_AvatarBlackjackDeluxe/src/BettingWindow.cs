@@ -372,12 +372,12 @@ namespace Avatar_Blackjack_Deluxe
                 if (Selection < NumberOfSelections - 1)
                 {
                     Selection ++;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     UpdateSelectionMarker();
                 }
                 else
                 {
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                 }
                 
             }
@@ -386,18 +386,18 @@ namespace Avatar_Blackjack_Deluxe
                 if (Selection > 0)
                 {
                     Selection --;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     UpdateSelectionMarker();
                 }
                 else
                 {
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                 }
                 
             }
             if (GameSystem.CurrentInputSystem.APressed(Controller) == true)
             {
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 GamePlay.PlayersInfo[PlayerNumber].Bet = Options[Selection];
                 GamePlay.PlayersInfo[PlayerNumber].PreviousBet = Options[Selection];
 
@@ -435,12 +435,12 @@ namespace Avatar_Blackjack_Deluxe
                     if (Selection < NumberOfSelections - 1)
                     {
                         Selection ++;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         UpdateSelectionMarker();
                     }
                     else
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(0);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                     }
                     SelectionTimer = 10;
                 }
@@ -449,12 +449,12 @@ namespace Avatar_Blackjack_Deluxe
                     if (Selection > 0)
                     {
                         Selection --;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         UpdateSelectionMarker();
                     }
                     else
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(0);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                     }
                     SelectionTimer = 10;
                 }

@@ -89,18 +89,18 @@ namespace Avatar_Blackjack_Deluxe
             if (TalviTro.GameSystem.CurrentInputSystem.HasBackBeenPressedOnAnyController() || TalviTro.GameSystem.CurrentInputSystem.HasBBeenPressedOnAnyController())
             {
                 Close();
-                TalviTro.GameSystem.CurrentSoundSystem.PlaySound(1);
+                TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
             }
 
             if (TalviTro.GameSystem.CurrentInputSystem.HasABeenPressedOnAnyController())
             {
                 Close();
-                TalviTro.GameSystem.CurrentSoundSystem.PlaySound(1);
+                TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
             }
             if (TalviTro.GameSystem.CurrentInputSystem.HasXBeenPressedOnAnyController())
             {
                 MainGame.ActiveController = TalviTro.GameSystem.CurrentInputSystem.LastControllerPressed;
-                TalviTro.GameSystem.CurrentSoundSystem.PlaySound(1);
+                TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 // This lookup is null when no profile is signed in on that controller, which is
                 // checked first.
                 SignedInGamer Gamer = Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers[MainGame.ActiveController];

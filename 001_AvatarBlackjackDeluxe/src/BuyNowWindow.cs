@@ -72,7 +72,7 @@ namespace Avatar_Blackjack_Deluxe
                 (GameSystem.CurrentInputSystem.HasBBeenPressedOnAnyController() == true))
             {
                 this.Close();
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
             }
             // If B and A arrive in the same frame, this check still runs after the close above, so
             // the buy request wins.
@@ -80,7 +80,7 @@ namespace Avatar_Blackjack_Deluxe
             {
                 RequestBuy = true;
                 this.Close();
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
             }
         }
     }

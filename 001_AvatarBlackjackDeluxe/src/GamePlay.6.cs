@@ -32,7 +32,7 @@ namespace Avatar_Blackjack_Deluxe
             // of this method pass its first early-return check.
             CameraGotoLocation = CameraLocations.None;
             GameSystem.CurrentSoundSystem.StopBackgroundMusic();
-            GameSystem.CurrentSoundSystem.PlayBackgroundMusic(56);
+            GameSystem.CurrentSoundSystem.PlayBackgroundMusic((int)GameSounds.TitleStop);
             MainGame.GameSystem.BobSystem.ClearBackgroundShape();
             MainGame.GameSystem.BobSystem.TurnOffAllBobs(true);
             MainGame.GameSystem.BobSystem.SetBobCustomDrawObject(16, MainGame.AwardNotifications);
@@ -800,8 +800,8 @@ namespace Avatar_Blackjack_Deluxe
             }
             TitleStartMenu.Open();
             GameSystem.CurrentSoundSystem.StopBackgroundMusic();
-            GameSystem.CurrentSoundSystem.PlayBackgroundMusic(54);
-            GameSystem.CurrentSoundSystem.PlaySound(11);
+            GameSystem.CurrentSoundSystem.PlayBackgroundMusic((int)GameSounds.TitleStart);
+            GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.RoomBackground);
         }
     }
 }

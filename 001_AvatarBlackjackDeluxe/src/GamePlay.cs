@@ -604,12 +604,12 @@ namespace Avatar_Blackjack_Deluxe
                 if (AllowComputerVoice)
                 {
                     GameSystem.CurrentSoundSystem.SetVolume("Voices", 1.0f);
-                    GameSystem.CurrentSoundSystem.PlaySound(50);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.VoicesOn);
                 }
                 else
                 {
                     GameSystem.CurrentSoundSystem.SetVolume("Voices", 0.0f);
-                    GameSystem.CurrentSoundSystem.PlaySound(51);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.VoicesOff);
                 }
             }
 
@@ -619,12 +619,12 @@ namespace Avatar_Blackjack_Deluxe
                 if (AllowMusic)
                 {
                     GameSystem.CurrentSoundSystem.SetVolume("Music", 1.0f);
-                    GameSystem.CurrentSoundSystem.PlaySound(52);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MusicOn);
                 }
                 else
                 {
                     GameSystem.CurrentSoundSystem.SetVolume("Music", 0.0f);
-                    GameSystem.CurrentSoundSystem.PlaySound(53);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MusicOff);
                 }
             }
 

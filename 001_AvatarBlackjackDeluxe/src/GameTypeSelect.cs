@@ -233,14 +233,14 @@ namespace Avatar_Blackjack_Deluxe
             {
                 MenuItemSelected = -2;
                 this.Close();
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 return;
             }
 
             // Online is refused in the trial before any player selection opens.
             if ((GameSystem.CurrentInputSystem.APressed(ActiveController)) || (GameSystem.CurrentInputSystem.StartPressed(ActiveController)))
             {
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 
 
                 // Back to Title is reported as -2, the same as pressing Back.
@@ -301,7 +301,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             SelectedItem += 1;
                         }
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }
@@ -318,7 +318,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             SelectedItem -= 1;
                         }
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }

@@ -65,7 +65,7 @@ namespace Avatar_Blackjack_Deluxe
                 GameSystem.CurrentInputSystem.HasBBeenPressedOnAnyController() == true)
             {
                 Close();
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 
             }
 

@@ -79,7 +79,7 @@ namespace Avatar_Blackjack_Deluxe
                 (GameSystem.CurrentInputSystem.HasBBeenPressedOnAnyController() == true))
             {                
                this.Close();
-               GameSystem.CurrentSoundSystem.PlaySound(1);
+               GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                // Clears the press so the screen underneath does not also act on the same Back or
                // B.
                GameSystem.CurrentInputSystem.ResetControllers();
@@ -95,7 +95,7 @@ namespace Avatar_Blackjack_Deluxe
                 (GameSystem.CurrentInputSystem.HasDPadLeftBeenPressedOnAnyController() == true) ||
                 (GameSystem.CurrentInputSystem.IsLeftJoystickLeftBeenPressedOnAnyController() == true))
             {
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 Timer = 20;
                 PageNumber--;
                 // Going back from page 1 wraps to the last page, 9.
@@ -110,7 +110,7 @@ namespace Avatar_Blackjack_Deluxe
                 (GameSystem.CurrentInputSystem.HasDPadRightBeenPressedOnAnyController() == true) ||
                 (GameSystem.CurrentInputSystem.IsLeftJoystickRightBeenPressedOnAnyController() == true))
             {
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 PageNumber++;
                 // Going forward past page 9 wraps to page 1.
                 if (PageNumber > 9)

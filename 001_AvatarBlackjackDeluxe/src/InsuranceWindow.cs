@@ -327,12 +327,12 @@ namespace Avatar_Blackjack_Deluxe
                 if (Selection == 3)
                 {
                     Selection ++;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     UpdateSelectionMarker();
                 }
                 else
                 {
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                 }
             } 
             
@@ -341,12 +341,12 @@ namespace Avatar_Blackjack_Deluxe
                 if (Selection == 4)
                 {
                     Selection--;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     UpdateSelectionMarker();
                 }
                 else
                 {
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                 }
             }
 
@@ -357,7 +357,7 @@ namespace Avatar_Blackjack_Deluxe
             // visible.
             if (GameSystem.CurrentInputSystem.APressed(Controller))
             {
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 
                 if (Selection == 3)
                 {
@@ -390,12 +390,12 @@ namespace Avatar_Blackjack_Deluxe
                     {
                         Selection++;
 
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         UpdateSelectionMarker();
                     }
                     else
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(0);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                     }
                     SelectionTimer = 10;
                 }
@@ -404,12 +404,12 @@ namespace Avatar_Blackjack_Deluxe
                     if (Selection == 4)
                     {
                         Selection--;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         UpdateSelectionMarker();
                     }
                     else
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(0);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
                     }
                     SelectionTimer = 10;
                 }

@@ -109,12 +109,12 @@ namespace Avatar_Blackjack_Deluxe
             {
                 MenuItemSelected = -2;
                 this.Close();
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
             }
 
             if ((GameSystem.CurrentInputSystem.APressed(MainGame.ActiveController)) || (GameSystem.CurrentInputSystem.StartPressed(MainGame.ActiveController)))
             {
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 
 
                 if (OptionData[SelectedItem] == 0)
@@ -161,7 +161,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             SelectedItem += 1;
                         }
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }
@@ -178,7 +178,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             SelectedItem -= 1;
                         }
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }

@@ -120,7 +120,7 @@ namespace Avatar_Blackjack_Deluxe
             {
                 MenuItemSelected = -2;
                 Close();
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 MainGame.GameSystem.InputSystem.ResetControllers();
             }
             if (GameSystem.CurrentInputSystem.BackPressed(ActiveController) ||
@@ -128,7 +128,7 @@ namespace Avatar_Blackjack_Deluxe
             {
                 MenuItemSelected = -2;
                 Close();
-                GameSystem.CurrentSoundSystem.PlaySound(3);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 MainGame.GameSystem.InputSystem.ResetControllers();
             }
             // Close runs before MenuItemSelected is set, so the chosen size is not overwritten by
@@ -136,7 +136,7 @@ namespace Avatar_Blackjack_Deluxe
             if (GameSystem.CurrentInputSystem.APressed(ActiveController) ||
                 GameSystem.CurrentInputSystem.StartPressed(ActiveController))
             {
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 Close();
                 MenuItemSelected = OptionData[SelectedItem];
                 return;
@@ -165,7 +165,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             SelectedItem = NumberOfMenuItems;
                         }
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }
@@ -179,7 +179,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             SelectedItem = 0;
                         }
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }

@@ -232,7 +232,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (BButton.HasCaption() == true)
                     {
                         this.Close();
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         Canceled = true;
                         GameSystem.CurrentInputSystem.ResetControllers();
                     }
@@ -242,7 +242,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (GameSystem.CurrentInputSystem.APressed(MessageFor) == true)
                     {
                         this.Close();
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         Canceled = false;
                         GameSystem.CurrentInputSystem.ResetControllers();
                         // Leaves Update once the box has closed. In the any-controller branch
@@ -259,7 +259,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (BButton.HasCaption() == true)
                     {
                         this.Close();
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         Canceled = true;
                         GameSystem.CurrentInputSystem.ResetControllers();
                     }
@@ -269,7 +269,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (GameSystem.CurrentInputSystem.HasABeenPressedOnAnyController() == true)
                     {
                         this.Close();
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         Canceled = false;
                         GameSystem.CurrentInputSystem.ResetControllers();
                     }

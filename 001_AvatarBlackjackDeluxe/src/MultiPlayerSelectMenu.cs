@@ -361,7 +361,7 @@ namespace Avatar_Blackjack_Deluxe
 				MenuItemSelected = -2;
 				Cancelled = true;
 				Close();
-				GameSystem.CurrentSoundSystem.PlaySound(3);
+				GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
 				return;
 			}
 
@@ -369,7 +369,7 @@ namespace Avatar_Blackjack_Deluxe
 				GameSystem.CurrentInputSystem.StartPressed(ActiveController))
 			{
 
-				GameSystem.CurrentSoundSystem.PlaySound(1);
+				GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 				if (OptionData[SelectedItem] == 0)
 				{
 					//quick match
@@ -492,7 +492,7 @@ namespace Avatar_Blackjack_Deluxe
 						while (MainMenu.Items[SelectedItem].Disabled == true)
 							SelectedItem++;
 
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
 					}
 					SelectionTimer = 15;
 				}
@@ -510,7 +510,7 @@ namespace Avatar_Blackjack_Deluxe
 						while (MainMenu.Items[SelectedItem].Disabled == true)
 							SelectedItem--;
 
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
 					}
 					SelectionTimer = 15;
 				}

@@ -451,7 +451,7 @@ namespace Avatar_Blackjack_Deluxe
 
                 Close();
 
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
             }
 
             // Y starts a fresh search only when no search is running. The old collection is
@@ -525,7 +525,7 @@ namespace Avatar_Blackjack_Deluxe
             {
                 GameSystem.CurrentInputSystem.ResetControllers();
 
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 
 
 
@@ -621,7 +621,7 @@ namespace Avatar_Blackjack_Deluxe
                                 {
                                     TopSelection--;
                                     FillWells();
-                                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                                     Timer = 10;
                                 }
                                 Marker.SetVisible(true);
@@ -634,7 +634,7 @@ namespace Avatar_Blackjack_Deluxe
                                
                             CurrentSelection--;
 
-                            GameSystem.CurrentSoundSystem.PlaySound(3);
+                            GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                             Timer = 10;
 
                         }
@@ -651,7 +651,7 @@ namespace Avatar_Blackjack_Deluxe
                                 {
                                     TopSelection++;
                                     FillWells();
-                                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                                     Timer = 10;
                                 }
                                 Marker.SetVisible(true);
@@ -672,7 +672,7 @@ namespace Avatar_Blackjack_Deluxe
 
                                 else
                                 {
-                                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                                     Timer = 10;
                                 }
 

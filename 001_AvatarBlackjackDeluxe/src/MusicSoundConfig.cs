@@ -106,7 +106,7 @@ namespace Avatar_Blackjack_Deluxe
                 || (TalviTro.GameSystem.CurrentInputSystem.HasBBeenPressedOnAnyController()))
             {
                 Close();
-                TalviTro.GameSystem.CurrentSoundSystem.PlaySound(1);
+                TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 MainGame.ConfigData.MusicVolume = MainGame.MusicVolume;
                 MainGame.ConfigData.SoundVolume = MainGame.SoundVolume;
                 if (Changed == true)
@@ -140,7 +140,7 @@ namespace Avatar_Blackjack_Deluxe
                             return;
 
                         CurrentMode--;
-                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
 
                         if (CurrentMode == 0)
                             Marker.SetPosition(18, 20);
@@ -157,7 +157,7 @@ namespace Avatar_Blackjack_Deluxe
                             return;
 
                         CurrentMode++;
-                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
 
                         if (CurrentMode == 0)
                             Marker.SetPosition(18, 20);
@@ -194,7 +194,7 @@ namespace Avatar_Blackjack_Deluxe
                             //Sound Control
                             SoundBar.ScaleX = MainGame.SoundVolume / 3f;
                             TalviTro.GameSystem.CurrentSoundSystem.SetVolume("Default", MainGame.SoundVolume);
-                            TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                            TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         }
                     }
                     else if (CurrentMode == 0)
@@ -233,7 +233,7 @@ namespace Avatar_Blackjack_Deluxe
                         {
                             //Sound Control
                             TalviTro.GameSystem.CurrentSoundSystem.SetVolume("Default", MainGame.SoundVolume);
-                            TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                            TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
 
                             SoundBar.ScaleX = MainGame.SoundVolume / 3f;
                         }

@@ -234,12 +234,12 @@ namespace Avatar_Blackjack_Deluxe
             if ((TalviTro.GameSystem.CurrentInputSystem.BackPressed(ActiveController)) || (TalviTro.GameSystem.CurrentInputSystem.BPressed(ActiveController)))
             {
                 Close();
-                TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
             }
 
             if ((TalviTro.GameSystem.CurrentInputSystem.APressed(ActiveController)) || (TalviTro.GameSystem.CurrentInputSystem.StartPressed(ActiveController)))
             {
-                TalviTro.GameSystem.CurrentSoundSystem.PlaySound(1);
+                TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 if (OptionData[SelectedItem] == 0)
                 {
                     GamePlay.Instructions.Open();
@@ -308,7 +308,7 @@ namespace Avatar_Blackjack_Deluxe
                         SelectedItem = SelectedItem + 1;
                         if (SelectedItem > (NumberOfMenuItems - 1))
                             SelectedItem = (NumberOfMenuItems - 1);
-                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
                 }
@@ -320,7 +320,7 @@ namespace Avatar_Blackjack_Deluxe
                         SelectedItem = SelectedItem - 1;
                         if (SelectedItem < 0)
                             SelectedItem = 0;
-                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound(3);
+                        TalviTro.GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     }
                     SelectionTimer = 15;
 

@@ -131,7 +131,7 @@ namespace Avatar_Blackjack_Deluxe
             if (GameSystem.CurrentInputSystem.APressed(Controller))
             {
 
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 // The player leaves standing and waits for the next hand instead of joining the
                 // hand in progress.
                 GamePlay.PlayersInfo[PlayerNumber].IsStanding = false;

@@ -502,11 +502,11 @@ namespace Avatar_Blackjack_Deluxe
                 if (Selection < NumberOfSelections - 1)
                 {
                     Selection++;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     UpdateSelectionMarker();
                 }
                 else
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
             }
             if (GameSystem.CurrentInputSystem.DPadUpPressed(Controller) == true)
             {
@@ -514,17 +514,17 @@ namespace Avatar_Blackjack_Deluxe
                 if (Selection > 0)
                 {
                     Selection--;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     UpdateSelectionMarker();
                 }
                 else
-                    GameSystem.CurrentSoundSystem.PlaySound(0);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
             }
 
             if (GameSystem.CurrentInputSystem.APressed(Controller) == true)
             {
                 // confirm the chosen move
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
 
                 // Close sets FadingOut, so from the next update onward no more moves are read.
                 Close();
@@ -546,11 +546,11 @@ namespace Avatar_Blackjack_Deluxe
                     if (Selection < NumberOfSelections - 1)
                     {
                         Selection++;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         UpdateSelectionMarker();
                     }
                     else
-                        GameSystem.CurrentSoundSystem.PlaySound(0);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
 
 
                     // Reloading the timer even when the move is blocked keeps the error sound from
@@ -563,11 +563,11 @@ namespace Avatar_Blackjack_Deluxe
                     if (Selection > 0)
                     {
                         Selection--;
-                        GameSystem.CurrentSoundSystem.PlaySound(3);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                         UpdateSelectionMarker();
                     }
                     else
-                        GameSystem.CurrentSoundSystem.PlaySound(0);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.MenuBadSelect);
 
                     
                     SelectionTimer = 10;

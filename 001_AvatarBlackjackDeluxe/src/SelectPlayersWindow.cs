@@ -252,7 +252,7 @@ namespace Avatar_Blackjack_Deluxe
                     MainWindow.SetVisible(true);
                     if (GamePlay.CustomizeWindow.Cancelled == false)
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         GameSystem.CurrentInputSystem.ResetControllers();
 
                         Canceled = false;
@@ -282,7 +282,7 @@ namespace Avatar_Blackjack_Deluxe
             if (GameSystem.CurrentInputSystem.HasBackBeenPressedOnAnyController())
             {
                 Close();
-                GameSystem.CurrentSoundSystem.PlaySound(1);
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                 GameSystem.CurrentInputSystem.ResetControllers();
                 Canceled = true;
             }
@@ -306,7 +306,7 @@ namespace Avatar_Blackjack_Deluxe
                 {
                     if (GameSystem.CurrentInputSystem.APressed(CheckIndex))
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         {
                             SignedInGamer SG;
                             SG = Gamer.SignedInGamers[CheckIndex];
@@ -347,7 +347,7 @@ namespace Avatar_Blackjack_Deluxe
                     }
                     if (GameSystem.CurrentInputSystem.BPressed(CheckIndex))
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         IsPlaying[I] = false;
                         UpdatePlayerFrames();
                     }
@@ -372,7 +372,7 @@ namespace Avatar_Blackjack_Deluxe
                     }
                     else
                     {
-                        GameSystem.CurrentSoundSystem.PlaySound(1);
+                        GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);
                         GameSystem.CurrentInputSystem.ResetControllers();
 
                         Canceled = false;

@@ -338,7 +338,7 @@ namespace Avatar_Blackjack_Deluxe
                 ||
                 GameSystem.CurrentInputSystem.HasStartBeenPressedOnAnyController())
             {
-                GameSystem.CurrentSoundSystem.PlaySound(1);//Button.Wav
+                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.ButtonClick);//Button.Wav
 
                 //Set active controller.
                 MainGame.ActiveController = MainGame.GameSystem.InputSystem.LastControllerPressed;
@@ -439,7 +439,7 @@ namespace Avatar_Blackjack_Deluxe
                     SelectedItem--;
                     if (SelectedItem < 0)
                         SelectedItem = 0;
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                     // Moving left from the purchase item (7) jumps over the hidden slot 6 to the
                     // Exit item at slot 5.
                     if (SelectedItem == 6)
@@ -462,7 +462,7 @@ namespace Avatar_Blackjack_Deluxe
                     {
                         SelectedItem = 5;
                     }
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 10;
             }
@@ -484,7 +484,7 @@ namespace Avatar_Blackjack_Deluxe
                             SelectedItem = 4;
                     }
 
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 10;
             }
@@ -496,7 +496,7 @@ namespace Avatar_Blackjack_Deluxe
                     if (SelectedItem < 0)
                         SelectedItem = 0;
 
-                    GameSystem.CurrentSoundSystem.PlaySound(3);
+                    GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                 }
                 SelectionTimer = 10;
             }
@@ -524,7 +524,7 @@ namespace Avatar_Blackjack_Deluxe
                                 {
                                     SelectedItem = 5;
                                 }
-                                GameSystem.CurrentSoundSystem.PlaySound(3);
+                                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                             }
                             SelectionTimer = 10;
                         }
@@ -536,7 +536,7 @@ namespace Avatar_Blackjack_Deluxe
                                 if (SelectedItem < 0)
                                     SelectedItem = 0;
 
-                                GameSystem.CurrentSoundSystem.PlaySound(3);
+                                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                                 if (SelectedItem == 6)
                                     SelectedItem = 5;
                             }
@@ -560,7 +560,7 @@ namespace Avatar_Blackjack_Deluxe
                                         SelectedItem = 4;
                                 }
                                 
-                                GameSystem.CurrentSoundSystem.PlaySound(3);
+                                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                             }
                             SelectionTimer = 10;
                         }
@@ -572,7 +572,7 @@ namespace Avatar_Blackjack_Deluxe
                                 if (SelectedItem < 0)
                                     SelectedItem = 0;
 
-                                GameSystem.CurrentSoundSystem.PlaySound(3);
+                                GameSystem.CurrentSoundSystem.PlaySound((int)GameSounds.Blip);
                             }
                             SelectionTimer = 10;
                         }
