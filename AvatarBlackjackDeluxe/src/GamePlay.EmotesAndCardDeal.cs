@@ -265,8 +265,8 @@ namespace Avatar_Blackjack_Deluxe
                         return;
                     }
 
-                    if ((!(PlayersInfo[CurrentPlayer].NumberOfSplitCards != 2 || PlayersInfo[CurrentPlayer].Cards[0] % Player1ChipsModelStart != 1)) &&
-                       (!(PlayersInfo[CurrentPlayer].SplitCards[0] % Player1ChipsModelStart != 1)))
+                    if ((!(PlayersInfo[CurrentPlayer].NumberOfSplitCards != 2 || PlayersInfo[CurrentPlayer].Cards[0] % 100 != 1)) &&
+                       (!(PlayersInfo[CurrentPlayer].SplitCards[0] % 100 != 1)))
                     {
                         CurrentTableState = TableState.Player1StandingPause + (CurrentPlayer * 12);
                     }

@@ -20,7 +20,7 @@ namespace Avatar_Blackjack_Deluxe
                 // Each branch below draws a fresh number from RandomNumbers rather than reusing
                 // one roll, so the limits 25, 33 and 50 are tested against separate draws.
                 // Reaching the else takes three misses in a row.
-                if (RandomNumbers.Next(Player1ChipsModelStart) < 25)
+                if (RandomNumbers.Next(100) < 25)
                 {
                     // The two gender checks are complementary, so exactly one preset plays. Female
                     // avatars get the Female* presets and male avatars the Male* ones.
@@ -34,7 +34,7 @@ namespace Avatar_Blackjack_Deluxe
                         AvatarPlayers[WhichPlayer].PlayPresetAvatarAnimation(AvatarAnimationPreset.MaleAngry);
                     }
                 }
-                else if (RandomNumbers.Next(Player1ChipsModelStart) < (25 + 8))
+                else if (RandomNumbers.Next(100) < (25 + 8))
                 {
                     if (AvatarPlayers[WhichPlayer].IsAvatarMale() == false)
                     {
@@ -46,7 +46,7 @@ namespace Avatar_Blackjack_Deluxe
                         AvatarPlayers[WhichPlayer].PlayPresetAvatarAnimation(AvatarAnimationPreset.MaleConfused);
                     }
                 }
-                else if (RandomNumbers.Next(Player1ChipsModelStart) < (25 + 8 + 17))
+                else if (RandomNumbers.Next(100) < (25 + 8 + 17))
                 {
                     if (AvatarPlayers[WhichPlayer].IsAvatarMale() == false)
                     {

@@ -338,7 +338,7 @@ namespace Avatar_Blackjack_Deluxe
 			}
 			
 			// The dealer's first card goes to slot 0. For the dealer, DealingTo uses
-			// Player1ChipsModelStart instead of a seat index.
+			// 100 instead of a seat index.
 			if (CurrentTableState == TableState.DealPlayer7Card1 && StepTimer == 0.0f)
 			{
 				CurrentTableState = TableState.DealDealerCard1;
@@ -346,7 +346,7 @@ namespace Avatar_Blackjack_Deluxe
 				DealerCards[NumberOfDealerCards] = TheCardDeck.TakeCard();
 				NumberOfDealerCards++;
 				DealingACard = true;
-				DealingTo = Player1ChipsModelStart;
+				DealingTo = 100;
 				DealTimer = 1.0f;
 			}
 				
@@ -500,17 +500,17 @@ namespace Avatar_Blackjack_Deluxe
 				DealerCards[NumberOfDealerCards] = TheCardDeck.TakeCard();
 				NumberOfDealerCards++;
 				DealingACard = true;
-				DealingTo = Player1ChipsModelStart;
+				DealingTo = 100;
 				DealTimer = 1.0f;
 			}
 						
 			if (CurrentTableState == TableState.DealDealerCard2 && StepTimer == 0.0f)
 			{
 				// The check looks at DealerCards[1], the second dealer card, reduced modulo
-				// Player1ChipsModelStart. A result of 1 offers insurance. A result of 10 or more
+				// 100, its rank. A result of 1 offers insurance. A result of 10 or more
 				// goes to the dealer natural check. Anything else goes straight to player 1's
 				// turn.
-				if ((DealerCards[1] % Player1ChipsModelStart) == 1)
+				if ((DealerCards[1] % 100) == 1)
 				{
 					CurrentTableState = TableState.ProcessInsurance;
 					
@@ -543,7 +543,7 @@ namespace Avatar_Blackjack_Deluxe
 				}
 				else
 				{
-					if ((DealerCards[1] % Player1ChipsModelStart) == 10 || (DealerCards[1] % Player1ChipsModelStart) >= 11)
+					if ((DealerCards[1] % 100) == 10 || (DealerCards[1] % 100) >= 11)
 					{
 						CurrentTableState = TableState.CheckDealerBlackjack;
 						StepTimer = 1.0f;
@@ -766,7 +766,7 @@ namespace Avatar_Blackjack_Deluxe
 					DealerCards[NumberOfDealerCards] = TheCardDeck.TakeCard();
 					NumberOfDealerCards++;
 					DealingACard = true;
-					DealingTo = Player1ChipsModelStart;
+					DealingTo = 100;
 					DealTimer = 1.0f;
 					
 					CaptionMessage = " Dealer has: " + GetDealersCardTotal().ToString();
