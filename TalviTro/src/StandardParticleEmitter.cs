@@ -115,7 +115,15 @@ namespace  TalviTro
                     LANVANIAMathUtilities.SinCos(parallelAngle, out sinParallelAngle, out cosParallelAngle);
 
                     position = Microsoft.Xna.Framework.Vector3.Zero;
-                    direction = OrientToDirection(new Microsoft.Xna.Framework.Vector3(sinAngle * cosParallelAngle, sinAngle * sinParallelAngle, cosAngle), this.EmitDirection);
+                    direction = new Microsoft.Xna.Framework.Vector3(sinAngle * cosParallelAngle, sinAngle * sinParallelAngle, cosAngle);
+                    float length = this.EmitDirection.Length();
+                    if (length != 0)
+                    {
+                        Microsoft.Xna.Framework.Vector3 normal = this.EmitDirection / length;
+                        Matrix rotation;
+                        LANVANIAMathUtilities.CreateMatrixFromNormal(ref normal, out rotation);
+                        direction = Microsoft.Xna.Framework.Vector3.TransformNormal(direction, rotation) * length;
+                    }
                     break;
 
                 case StandardParticleEmitterShape.Point:
@@ -158,18 +166,6 @@ namespace  TalviTro
         static float RandomFloat()
         {
             return (float)random.NextDouble();
-        }
-
-        private static Microsoft.Xna.Framework.Vector3 OrientToDirection(Microsoft.Xna.Framework.Vector3 local, Microsoft.Xna.Framework.Vector3 target)
-        {
-            float length = target.Length();
-            if (length == 0)
-                return local;
-            Microsoft.Xna.Framework.Vector3 n = target / length;
-            Microsoft.Xna.Framework.Vector3 helper = Math.Abs(n.X) < 0.9f ? Microsoft.Xna.Framework.Vector3.UnitX : Microsoft.Xna.Framework.Vector3.UnitY;
-            Microsoft.Xna.Framework.Vector3 u = Microsoft.Xna.Framework.Vector3.Normalize(Microsoft.Xna.Framework.Vector3.Cross(helper, n));
-            Microsoft.Xna.Framework.Vector3 v = Microsoft.Xna.Framework.Vector3.Cross(n, u);
-            return (u * local.X + v * local.Y + n * local.Z) * length;
         }
 
         static float RandomFloat2()
