@@ -129,24 +129,45 @@ namespace Tests
             Assert.Equal(chips, Seat(0).Money);
         }
 
+        /// <summary>Opens the move window for seat 1 holding the given hands: the move it preselects and the rows it offers.</summary>
+        static MoveOption[] OpenMove(GamePlay.PlayerInfo player, int dealerUpCard, out MoveOption suggested)
+        {
+            GamePlay.PlayersInfo[0] = player;
+            GamePlay.DealerCards[1] = dealerUpCard;
+            Move.Open(0);
+            MoveOption[] offered = GameFixture.Field<MoveOption[]>(Move, "Options").Take(GameFixture.Field<int>(Move, "NumberOfSelections")).ToArray();
+            suggested = Move.SelectionOption;
+            Move.Shut();
+            return offered;
+        }
+
         [Fact]
         public void TheMoveWindowSuggestsAndOffersForTheSplitHandInPlay()
         {
             // The hand that showed it: 2, A, 2, 4 (soft 19) stood, then the split hand 2 and 3 against the dealer's ten.
-            GamePlay.PlayersInfo[0] = new GamePlay.PlayerInfo
+            MoveOption[] offered = OpenMove(new GamePlay.PlayerInfo
             {
                 Name = "Player #1", Money = 450, Bet = 10, SplitBet = 10, PlayingSplit = true,
                 Cards = new[] { 202, 201, 302, 104, 0 }, NumberOfMainCards = 4,
                 SplitCards = new[] { 302, 103, 0, 0, 0 }, NumberOfSplitCards = 2
-            };
-            GamePlay.DealerCards[1] = 310;
-            Move.Open(0);
-            MoveOption[] offered = GameFixture.Field<MoveOption[]>(Move, "Options").Take(GameFixture.Field<int>(Move, "NumberOfSelections")).ToArray();
-            MoveOption suggested = Move.SelectionOption;
-            Move.Shut();
+            }, 310, out MoveOption suggested);
 
             Assert.Equal(MoveOption.Hit, suggested);
             Assert.Contains(MoveOption.DoubleDown, offered);
+        }
+
+        [Theory]
+        [InlineData(new[] { 101, 107, 0, 0, 0 }, 2, 107, 5)]   // soft 18 against a 7, without the chips to double
+        [InlineData(new[] { 101, 201, 102, 0, 0 }, 3, 105, 100)] // soft 14 of three cards against a 5
+        public void TheMoveWindowSuggestsNoDoubleItDoesNotOffer(int[] cards, int count, int upCard, int money)
+        {
+            MoveOption[] offered = OpenMove(new GamePlay.PlayerInfo
+            {
+                Name = "Player #1", Money = (ulong)money, Bet = 10, Cards = cards, NumberOfMainCards = count, SplitCards = new int[5]
+            }, upCard, out MoveOption suggested);
+
+            Assert.Equal(new[] { MoveOption.Hit, MoveOption.Stand }, offered);
+            Assert.Equal(MoveOption.Hit, suggested);
         }
     }
 }

@@ -325,6 +325,7 @@ namespace Tests
         [InlineData(new[] { 110, 106 }, null, 110, 100, MoveOption.Hit)]
         [InlineData(new[] { 110, 106 }, null, 106, 100, MoveOption.Stand)]
         [InlineData(new[] { 101, 406 }, null, 104, 100, MoveOption.DoubleDown)]
+        [InlineData(new[] { 101, 107 }, null, 107, 5, MoveOption.Hit)]
         [InlineData(new[] { 108, 101 }, new[] { 208, 308 }, 105, 100, MoveOption.Stand)]
         public void RobotsPlayBasicStrategy(int[] cards, int[] splitCards, int upCard, int money, MoveOption move)
         {

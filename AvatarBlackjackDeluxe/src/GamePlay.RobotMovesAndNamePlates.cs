@@ -230,10 +230,8 @@ namespace Avatar_Blackjack_Deluxe
                             if (FlagBit && TheCardDeck.GetCardValue(DealerCards[1]) <= 6 &&
                                 TheCardDeck.GetCardValue(DealerCards[1]) != 1 && numberofcards == 2)
                                 return MoveOption.DoubleDown;
-                            // This double down does not check FlagBit, so against a dealer 7 or 8
-                            // it is returned even when the bet exceeds the remaining chips.
-                            if (TheCardDeck.GetCardValue(DealerCards[1]) == 8 ||
-                                TheCardDeck.GetCardValue(DealerCards[1]) == 7)
+                            if (FlagBit && (TheCardDeck.GetCardValue(DealerCards[1]) == 8 ||
+                                TheCardDeck.GetCardValue(DealerCards[1]) == 7))
                             {
                                 if (numberofcards == 2)
                                     return MoveOption.DoubleDown;

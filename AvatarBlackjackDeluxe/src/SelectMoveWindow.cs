@@ -807,7 +807,8 @@ namespace Avatar_Blackjack_Deluxe
                             NumCards == 2)
                         return MoveOption.DoubleDown;
                         else
-                            if ((GamePlay.TheCardDeck.GetCardValue(GamePlay.DealerCards[1]) == 8 ||
+                            if (MoneyPass == true &&
+                                (GamePlay.TheCardDeck.GetCardValue(GamePlay.DealerCards[1]) == 8 ||
                                 GamePlay.TheCardDeck.GetCardValue(GamePlay.DealerCards[1]) == 7) &&
                                 NumCards == 2)
                                 return MoveOption.DoubleDown;
@@ -841,10 +842,10 @@ namespace Avatar_Blackjack_Deluxe
                         return MoveOption.Hit;
 
                     case 3:
-                       // Soft 14 (case 3) does not check NumCards, unlike the other soft doubles.
                        if (MoneyPass == true &&
                             GamePlay.TheCardDeck.GetCardValue(GamePlay.DealerCards[1]) <= 6 &&
-                            GamePlay.TheCardDeck.GetCardValue(GamePlay.DealerCards[1]) >= 5)
+                            GamePlay.TheCardDeck.GetCardValue(GamePlay.DealerCards[1]) >= 5 &&
+                            NumCards == 2)
                         return MoveOption.DoubleDown;
                         else
                         return MoveOption.Hit;

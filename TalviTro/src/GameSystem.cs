@@ -248,7 +248,8 @@ namespace TalviTro
 
         private void UpdatePostProcessingEffect(TimeSpan ElapsedTime)
         {
-            // The SinX wave width ramps from 0 up past 25 and then back below 0, bouncing forever.
+            // The SinX wave width ramps from 0 up past 25 and then back below 0, bouncing forever;
+            // the kill-when-done variant stops once it is back below 0.
             // At the speed of 50 set in PostProcessingEnable, each leg takes about half a second
             // (25 / 50).
             if (this.PPEType == PostProcessingEffects.SinX || this.PPEType == PostProcessingEffects.SinX_KillWhenDone)
@@ -273,7 +274,7 @@ namespace TalviTro
                     }
 
                     PostProcessingEffect.Parameters["Width"].SetValue(this.PPE_Counter1);
-                    if (this.PPE_KillWhenDone == true)
+                    if (this.PPE_KillWhenDone == true && this.PPE_Forward == true)
                     {
                         this.EnablePostProcessing = false;
                         this.PPEType = PostProcessingEffects.None;
@@ -668,7 +669,7 @@ namespace TalviTro
                     }
                     else if (GameSystem.GameScreenSize == GameScreenSizes.HighDef720)
                     {
-                        this.BobSystem.CreateShape(0, @"Windows\PleaseWait");
+                        this.BobSystem.CreateShape(0, "LANVANIASplash720");
                     }
                     else
                     {

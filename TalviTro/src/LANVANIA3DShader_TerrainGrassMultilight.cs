@@ -14,14 +14,21 @@ namespace TalviTro
         public EffectParameter BillboardWidth;
         public EffectParameter BillboardHeight;
 
-        /// <summary>
-        /// The wind and billboard parameters are fetched only here and not in GetParameters, so a
-        /// later Reload leaves them pointing at the effect given at construction.
-        /// </summary>
         public LANVANIA3DShader_TerrainGrassMultilight(Effect e)
         {
             this.effect = e;
             Reload();
+        }
+
+        /// <summary>
+        /// Keeps the wind and billboard parameters in step with the effect whenever Reload is
+        /// called later.
+        /// </summary>
+        protected override void GetParameters()
+        {
+            base.GetParameters();
+            if (effect == null)
+                return;
             WindDirection = effect.Parameters["WindDirection"];
             WindWaveSize = effect.Parameters["WindWaveSize"];
             WindRandomness = effect.Parameters["WindRandomness"];

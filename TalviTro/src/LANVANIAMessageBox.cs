@@ -292,8 +292,8 @@ namespace TalviTro
 
         /// <summary>
         /// Draws the whole box in one Begin/End. Immediate mode draws in call order, so later calls
-        /// appear on top: the dim layer, then the window, then the buttons, the text field and the
-        /// close button.
+        /// appear on top: the dim layer, then the window with its caption and message, then the
+        /// buttons, the text field with its text and the close button.
         /// </summary>
         public void Draw(SpriteBatch Batch, GraphicsDevice device)
         {
@@ -304,10 +304,12 @@ namespace TalviTro
 
             Batch.Draw(BobSystem.GameContentManager.Load<Texture2D>(@"TalviTro\Graphics\MessageBox"),new Vector2( WindowAtX,WindowAtY), new Color(255, 255, 255, 255));
 
-           
+            Batch.DrawString(GameSystem.CurrentTextSystem.FontGlyphs[Font], Caption, new Vector2(WindowAtX + 21, WindowAtY + 15), new Color(255, 255, 255, 255));
+
             bool Done = false;
-            // Word-wraps Message into lines narrower than 380 pixels in Font. An empty message
-            // splits into one empty word, which still counts as one line.
+            // Word-wraps Message into lines narrower than 380 pixels in Font, drawn one under the
+            // other below the caption. An empty message splits into one empty word, which still
+            // counts as one line.
             string[] PiecesOfMessage = Message.Split(' ');
             bool PieceDone;
             int WhichPiece=0;
@@ -341,6 +343,7 @@ namespace TalviTro
                     }
                 }
 
+                Batch.DrawString(GameSystem.CurrentTextSystem.FontGlyphs[Font], OldDisplayLine, new Vector2(WindowAtX + 21, WindowAtY + 60 + Lines * BobSystem.GetTextHeight(Font)), new Color(255, 255, 255, 255));
                 Lines++;
                 if (WhichPiece >= PiecesOfMessage.Length)
                     Done = true;
@@ -364,6 +367,7 @@ namespace TalviTro
             if (IsTextEntry)
             {
                 Batch.Draw(BobSystem.GameContentManager.Load<Texture2D>(@"TalviTro\Graphics\EDIT_Text"), new Vector2( (WindowAtX+22),(WindowAtY+ TextEntryAtY)), new Color(255, 255, 255, 255));
+                Batch.DrawString(GameSystem.CurrentTextSystem.FontGlyphs[TextEntryFont], Text, new Vector2(WindowAtX + 22 + 10, WindowAtY + TextEntryAtY + 5), new Color(255, 255, 255, 255));
                 // The cursor sits after the pixel width of the text left of CursorPosition, plus a
                 // 10-pixel inset from the field's left edge.
                 if (CursorTimer >= 0.25)

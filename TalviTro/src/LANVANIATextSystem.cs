@@ -368,7 +368,7 @@ namespace TalviTro
         /// <param name="Amount">The amount to display, i.e. 10000, 1000 million, whatever</param>
         public void SetText(int Which, int Amount)
         {
-            TextObjects[Which].SetText(Amount.ToString());
+            SetText(Which, Amount.ToString());
         }
 
         #endregion

@@ -94,12 +94,22 @@ namespace  TalviTro
             {
                 case StandardParticleEmitterShape.Circle:
                     // The radius falls in [-R/2, R/2), so a negative value lands on the opposite
-                    // side. With R = 5, points lie within 2.5 of the centre. The point always lies
-                    // in the local XY plane, and EmitDirection does not orient it.
+                    // side. With R = 5, points lie within 2.5 of the centre. The point is made in
+                    // the local XY plane and turned into the plane whose normal is EmitDirection;
+                    // the direction points away from the centre with the length of EmitDirection.
                     float _angle = RandomFloat() * MathHelper.TwoPi;
                     float _radius = RandomFloat() * CircleRadius - CircleRadius / 2.0f;
                     position = new Microsoft.Xna.Framework.Vector3(_radius * LANVANIAMathUtilities.Cos(_angle), _radius * LANVANIAMathUtilities.Sin(_angle), 0);
-                    direction = this.EmitDirection;
+                    float _length = this.EmitDirection.Length();
+                    direction = new Microsoft.Xna.Framework.Vector3(LANVANIAMathUtilities.Cos(_angle), LANVANIAMathUtilities.Sin(_angle), 0) * Math.Sign(_radius) * _length;
+                    if (_length != 0)
+                    {
+                        Microsoft.Xna.Framework.Vector3 _normal = this.EmitDirection / _length;
+                        Matrix _rotation;
+                        LANVANIAMathUtilities.CreateMatrixFromNormal(ref _normal, out _rotation);
+                        position = Microsoft.Xna.Framework.Vector3.TransformNormal(position, _rotation);
+                        direction = Microsoft.Xna.Framework.Vector3.TransformNormal(direction, _rotation);
+                    }
                     break;
 
 
