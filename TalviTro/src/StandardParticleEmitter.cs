@@ -99,9 +99,11 @@ namespace  TalviTro
                     // the direction points away from the centre with the length of EmitDirection.
                     float _angle = RandomFloat() * MathHelper.TwoPi;
                     float _radius = RandomFloat() * CircleRadius - CircleRadius / 2.0f;
-                    position = new Microsoft.Xna.Framework.Vector3(_radius * LANVANIAMathUtilities.Cos(_angle), _radius * LANVANIAMathUtilities.Sin(_angle), 0);
+                    float _sin, _cos;
+                    LANVANIAMathUtilities.SinCos(_angle, out _sin, out _cos);
+                    position = new Microsoft.Xna.Framework.Vector3(_radius * _cos, _radius * _sin, 0);
                     float _length = this.EmitDirection.Length();
-                    direction = new Microsoft.Xna.Framework.Vector3(LANVANIAMathUtilities.Cos(_angle), LANVANIAMathUtilities.Sin(_angle), 0) * Math.Sign(_radius) * _length;
+                    direction = new Microsoft.Xna.Framework.Vector3(_cos, _sin, 0) * Math.Sign(_radius) * _length;
                     if (_length != 0)
                     {
                         Microsoft.Xna.Framework.Vector3 _normal = this.EmitDirection / _length;
